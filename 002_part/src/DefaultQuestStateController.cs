@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.IO;
+
+public class DefaultQuestStateController : IQuestStateController
+{
+    List<IQuest> m_quests;
+
+    public DefaultQuestStateController()
+    {
+        m_quests = new List<IQuest>();
+    }
+
+    public void AddQuest(IQuest pQuest)
+    {
+        m_quests.Add(pQuest);
+    }
+
+    public IEnumerable<IQuest> GetCurrentQuests()
+    {
+        return m_quests;
+    }
+
+    public IQuest GetQuest(int pID)
+    {
+        foreach (var quest in m_quests)
+        {
+            if (quest.GetQuestData().ID == pID)
+            {
+                return quest;
+            }
+        }
+        return null;
+    }
+
+    public void RemoveQuest(IQuest pQuest)
+    {
+        m_quests.Remove(pQuest);
+    }
+
+    /// <summary>
+    /// The checksum word goes after all quests, so a short or misaligned read throws.
+    /// </summary>
+    static readonly int CHECK_NUM = 58306;
+
+    /// <summary>
+    /// For each quest the ID comes before its data, because Deserialize needs the ID to pick the
+    /// factory product.
+    /// </summary>
+    public void Serialize(ISerializeWritter pWritter)
+    {
+        var count = m_quests.Count;
+        pWritter.WriteInt(count);
+        foreach (var quest in m_quests)
+        {
+            pWritter.WriteInt(quest.GetQuestData().ID);
+            quest.Serialize(pWritter);
+        }
+        pWritter.WriteInt(CHECK_NUM);
+    }
+
+    public void Deserialize(ISerializeReader pReader, IQuestFactory pFactory)
+    {
+        // Old quests are disabled before the list is cleared, so they stop listening.
+        foreach (var item in m_quests)
+        {
+            item.Disable();
+        }
+        m_quests.Clear();
+        var count = pReader.ReadInt();
+        for (int i = 0; i < count; ++i)
+        {
+            var questNum = pReader.ReadInt();
+            var quest = pFactory.CreateQuest(questNum);
+            quest.Deserialize(pReader);
+            m_quests.Add(quest);
+        }
+        var checkNum = pReader.ReadInt();
+        // The failure is only detected after the list has already been replaced.
+        if (checkNum != CHECK_NUM)
+        {
+            throw new InvalidDataException($"check num is {checkNum}");
+        }
+    }
+}

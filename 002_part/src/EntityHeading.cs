@@ -1,0 +1,8 @@
+/// <summary>
+/// Two-way facing only.
+/// </summary>
+public enum EntityHeading
+{
+    Right,
+    Left,
+}

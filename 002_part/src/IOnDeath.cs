@@ -1,0 +1,7 @@
+/// <summary>
+/// Callback when an entity dies.
+/// </summary>
+public interface IOnDeath
+{
+    void OnDeath();
+}

@@ -1,0 +1,4 @@
+public interface ISkillsetProvider
+{
+    (int, int, int, int) LoadSkillset(int pID);
+}

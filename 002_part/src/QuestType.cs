@@ -1,0 +1,8 @@
+/// <summary>
+/// Quest category.
+/// </summary>
+public enum QuestType
+{
+    Story,
+    Etc,
+}

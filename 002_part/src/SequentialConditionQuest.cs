@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+
+public class SequentialConditionQuest : IQuest, ISerializable
+{
+    List<IQuest> m_questConditions;
+    int m_currentListeningQuestIndex;
+
+    public SequentialConditionQuest(List<IQuest> pQuestConditions)
+    {
+        m_questConditions = pQuestConditions;
+        // An index of -1 means not started. The data and state getters throw until Enable runs.
+        m_currentListeningQuestIndex = -1;
+    }
+    public void Enable()
+    {
+        ListenTo(0);
+    }
+
+    public void Disable()
+    {
+        if (m_currentListeningQuestIndex != -1)
+        {
+            m_questConditions[m_currentListeningQuestIndex].Disable();
+        }
+    }
+
+    public QuestData GetQuestData()
+    {
+        // Once the last step clears, the index equals Count, and these getters go out of range.
+        return m_questConditions[m_currentListeningQuestIndex].GetQuestData();
+    }
+
+    public QuestState GetQuestState()
+    {
+        return m_questConditions[m_currentListeningQuestIndex].GetQuestState();
+    }
+
+    public bool IsConditionCleared()
+    {
+        foreach (var conition in m_questConditions)
+        {
+            if (!conition.IsConditionCleared())
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    public void Serialize(ISerializeWritter pWritter)
+    {
+        pWritter.WriteInt(m_currentListeningQuestIndex);
+        foreach (var condition in m_questConditions)
+        {
+            condition.Serialize(pWritter);
+        }
+    }
+
+    /// <summary>
+    /// The step is restored but not enabled; only Enable turns listening back on, and Enable
+    /// restarts at step zero.
+    /// </summary>
+    public void Deserialize(ISerializeReader pReader)
+    {
+        m_currentListeningQuestIndex = pReader.ReadInt();
+        foreach (var condition in m_questConditions)
+        {
+            condition.Deserialize(pReader);
+        }
+    }
+
+    void ListenTo(int pIndex)
+    {
+        if (m_currentListeningQuestIndex != -1)
+        {
+            m_questConditions[m_currentListeningQuestIndex].Disable();
+        }
+        m_questConditions[pIndex].Enable();
+        m_currentListeningQuestIndex = pIndex;
+    }
+
+    public QuestUpdateEventType PollEvent()
+    {
+        var status = m_questConditions[m_currentListeningQuestIndex].PollEvent();
+        if (status == QuestUpdateEventType.QuestClear)
+        {
+            // Moving to the next step does not disable the finished step or enable the next one.
+            m_currentListeningQuestIndex++;
+            if (m_currentListeningQuestIndex == m_questConditions.Count)
+            {
+                return QuestUpdateEventType.QuestClear;
+            }
+            return QuestUpdateEventType.Update;
+        }
+        return status;
+    }
+}

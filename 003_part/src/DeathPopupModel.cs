@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class DeathPopupModel
+{
+    private static void ToTitle()
+    {
+        // Resolves the death presenter and expects its IDeathModel on the same GameObject.
+        var deathModel = DependencyInjection.ServiceProvider.Global.GetService<IDeathPresenter>() as MonoBehaviour;
+        deathModel.GetComponent<IDeathModel>().OnExit();
+    }
+
+    public static PopupModel Create()
+    {
+        var model = new PopupModel(
+            GameTextLoader.Load(3108),
+            ToTitle,
+            () => {}
+        );
+        return model;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Tags for marking spawn, base and entry points in a stage.
+/// </summary>
+public enum GameStageTag
+{
+	PlayerSpawn,
+	TeamBase,
+	MapEntry,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Loads item spawn settings by id.
+/// </summary>
+public interface IItemSpawnSystem
+{
+    ItemSpawnData LoadItemSpawnData(int pID);
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Shows and hides the loading overlay.
+/// </summary>
+public interface ILoadingScreen
+{
+    void ShowLoading();
+    void HideLoading();
+}

@@ -3,7 +3,6 @@ using DependencyInjection;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utility;
 
 public class DeathModel : MonoBehaviour, IDeathModel
 {

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Photon.Pun;
+using DependencyInjection;
 
 public class Monster : MonoBehaviour, IReceiver<PhotonView>
 {
@@ -212,11 +213,11 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
 
         if (m_rigidbody.velocity.x > 0)
         {
-            m_aniPlayer.SetHeading(EntityHeading.RIGHT);
+            m_aniPlayer.SetHeading(EntityHeading.Right);
         }
         else
         {
-            m_aniPlayer.SetHeading(EntityHeading.LEFT);
+            m_aniPlayer.SetHeading(EntityHeading.Left);
         }
 
         m_aniPlayer.ChangeState(AnimationState.WALK);

@@ -44,9 +44,9 @@ public class PlayerMissionInteractor : MonoBehaviour
 
             if (m_currentMission != null)
             {
-                // A mission in Showing state is accepted only if the game state controller agrees;
+                // A mission in NotAccepted state is accepted only if the game state controller agrees;
                 // OnAccept runs only after that succeeds.
-                if (m_currentMission.State == MissionStateType.Showing && UnitySingletonHelper<GameStateController>.GetOrFind().AcceptMission(m_currentMission.Data))
+                if (m_currentMission.State == MissionStateType.NotAccepted && UnitySingletonHelper<GameStateController>.GetOrFind().AcceptMission(m_currentMission.Data))
                 {
                     m_currentMission.OnAccept();
                 }

@@ -112,7 +112,7 @@ public class TitlePresenter : MonoBehaviour, ITitlePresenter, IReceiver<PhotonSt
 
     public void OnReceive(PhotonError message)
     {
-        if (message.Type == PhotonErrorType.None)
+        if (message.Type == ErrorType.None)
         {
             return;
         }

@@ -32,7 +32,7 @@ public class UIAniPlayer : MonoBehaviour
     private Emitter<string> m_stateEmitter = new Emitter<string>("");
 
     public IEmittable<EntityHeading> HeadingEmitter { get { return this.m_headingEmitter; } }
-    private Emitter<EntityHeading> m_headingEmitter = new Emitter<EntityHeading>(EntityHeading.Down);
+    private Emitter<EntityHeading> m_headingEmitter = new Emitter<EntityHeading>(EntityHeading.Right);
 
     private void Awake()
     {

@@ -35,11 +35,11 @@ public class TabledItemFactory : IItemFactory
             case 1: type = PlayerStatType.Health; break;
             case 2: type = PlayerStatType.Health; break;
             case 3: type = PlayerStatType.Speed; break;
-            case 4: type = PlayerStatType.MaxHolding; break;
-            case 5: type = PlayerStatType.AttackDamage; break;
-            case 6: type = PlayerStatType.CriticalRate; break;
+            case 4: type = PlayerStatType.MaxBullet; break;
+            case 5: type = PlayerStatType.Damage; break;
+            case 6: type = PlayerStatType.CriticalOdd; break;
             case 7: type = PlayerStatType.CriticalDamage; break;
-            case 8: type = PlayerStatType.PenetrationRate; break;
+            case 8: type = PlayerStatType.Penetrate; break;
             case 9: type = PlayerStatType.FireSpeed; break;
         }
 

@@ -48,12 +48,12 @@ public class TabledMonsterFactory : IMonsterFactory
     {
         var row = m_monsterTable[pID.ToString()];
         return new MonsterStat(
-            hp: row.HP, // hp
-            type: (int)row.Type, // type
-            attack: row.Attack, // attack
-            speed: row.Speed, // speed
-            damageReduction: row.DamageReduction, // damage reduction
-            coolDown: (float)row.Cooldown // cool down
+            pHP: row.HP, // hp
+            pType: (int)row.Type, // type
+            pAttack: row.Attack, // attack
+            pSpeed: row.Speed, // speed
+            pDamageReduction: row.DamageReduction, // damage reduction
+            pCooldown: (float)row.Cooldown // cool down
         );
     }
 }

@@ -31,8 +31,8 @@ namespace Game.Tabled
             // Only five stats are set here; other stat types are not given a default.
             stats.Add(new PlayerStatDecorator(PlayerStatType.Health, row.DefaultPlayer_HP));
             stats.Add(new PlayerStatDecorator(PlayerStatType.Speed, row.DefaultPlayer_Speed));
-            stats.Add(new PlayerStatDecorator(PlayerStatType.AttackDamage, row.DefaultPlayer_Atack));
-            stats.Add(new PlayerStatDecorator(PlayerStatType.CriticalRate, row.DefaultPlayer_CritRate));
+            stats.Add(new PlayerStatDecorator(PlayerStatType.Damage, row.DefaultPlayer_Atack));
+            stats.Add(new PlayerStatDecorator(PlayerStatType.CriticalOdd, row.DefaultPlayer_CritRate));
             stats.Add(new PlayerStatDecorator(PlayerStatType.CriticalDamage, row.Default_CritDMG));
             
             return new PlayerStatModel(pDifficulty, stats);

@@ -64,23 +64,23 @@ namespace Game.Tabled
             
             var stat = new GenericCol::List<PlayerStatDecorator>();
             // 스탯 설정
-            stat.Add(new(PlayerStatType.AttackDamage, row.Attack)); // 공격력
-            stat.Add(new(PlayerStatType.CriticalRate, row.CritRate));// 크리티컬 확률
+            stat.Add(new(PlayerStatType.Damage, row.Attack)); // 공격력
+            stat.Add(new(PlayerStatType.CriticalOdd, row.CritRate));// 크리티컬 확률
             stat.Add(new(PlayerStatType.CriticalDamage, row.CritDMG)); // 크리티컬 데미지
 
-            stat.Add(new(PlayerStatType.FireBulletNum, row.FireBulletNum)); // 발사 개수
-            stat.Add(new(PlayerStatType.NumUsed, row.Weapon_UseBullet)); // 탄환 사용 개수
-            stat.Add(new(PlayerStatType.LinkedBulletFireSpeed, row.LinkedBulletFireSpeed)); // 연사 시 발사 속도
-            stat.Add(new(PlayerStatType.FireBulletAngle, row.BulletAngle)); // 발사 각도
+            stat.Add(new(PlayerStatType.FireNum, row.FireBulletNum)); // 발사 개수
+            stat.Add(new(PlayerStatType.CostBulletCount, row.Weapon_UseBullet)); // 탄환 사용 개수
+            stat.Add(new(PlayerStatType.MultipleFireInterval, row.LinkedBulletFireSpeed)); // 연사 시 발사 속도
+            stat.Add(new(PlayerStatType.BulletAngle, row.BulletAngle)); // 발사 각도
 
             stat.Add(new(PlayerStatType.BulletSpeed, row.Bulltet_Speed)); // 탄속
             stat.Add(new(PlayerStatType.FireSpeed, row.FireSpeed)); // 발사 속도
 
             // The bool is stored as a stat value of 1 or 0.
-            stat.Add(new(PlayerStatType.FireSingle, row.SingleLoader ? 1 : 0)); // 단일 장전 여부
+            stat.Add(new(PlayerStatType.IsSingleLoader, row.SingleLoader ? 1 : 0)); // 단일 장전 여부
 
-            stat.Add(new(PlayerStatType.PenetrationRate, row.BulletPenetration)); // 관통력
-            stat.Add(new(PlayerStatType.MaxHolding, row.Magazine)); // 탄창 수
+            stat.Add(new(PlayerStatType.Penetrate, row.BulletPenetration)); // 관통력
+            stat.Add(new(PlayerStatType.MaxBullet, row.Magazine)); // 탄창 수
             stat.Add(new(PlayerStatType.ReloadTime, row.Reloading)); // 장전 시간
 
             // 원본 만들기

@@ -30,4 +30,19 @@ public class PrefabPath
     public static readonly string UI_DayResult = "Prefabs/GUI/DayResult";
     public static readonly string UI_ScreenEffect = "Prefabs/GUI/ScreenEffect";
     public static readonly string UI_Death = "Prefabs/GUI/Death";
+    public static readonly string UI_Popup = "Prefabs/GUI/Popup";
+    public static readonly string UI_ControlGuide = "Prefabs/GUI/ControlGuide";
+    public static readonly string UI_Magazine = "Prefabs/GUI/Magazine";
+    public static readonly string UI_SoundPanel = "Prefabs/GUI/SoundPanel";
+
+    public static readonly string Camera = "Prefabs/Camera";
+    public static readonly string EventSystem = "Prefabs/EventSystem";
+    public static readonly string LocalSoundManager = "Prefabs/LocalSoundManager";
+    public static readonly string ErrorCheck = "Prefabs/ErrorCheck";
+
+    public static readonly string TeamBase = "Prefabs/TeamBase";
+    public static readonly string NextDayObject = "Prefabs/NextDayObject";
+    public static readonly string MapPortal = "Prefabs/MapPortal";
+    public static readonly string Magazine = "Prefabs/Magazine";
+    public static readonly string DayBlock = "Prefabs/DayBlock";
 }

@@ -34,15 +34,17 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var folder = Path.Combine(Root, path);
             if (!Directory.Exists(folder))
-                return Array.Empty<T>();
+                return Array.Empty<Object>();
             return Directory.GetFiles(folder, "*", SearchOption.AllDirectories)
                 .OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => LoadFile(f, typeof(T)) as T)
-                .Where(a => a != null)
+                .Select(f => LoadFile(f, systemTypeInstance))
+                .Where(systemTypeInstance.IsInstanceOfType)
                 .ToArray();
         }
 

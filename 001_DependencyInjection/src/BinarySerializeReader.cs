@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 public class BinarySerializeReader : ISerializeReader
 {
@@ -22,8 +23,7 @@ public class BinarySerializeReader : ISerializeReader
     public string ReadString()
     {
         var len = ReadInt();
-        // ToString gives hyphenated hex: bytes 41 42 become "41-42", not decoded text.
-        var value = BitConverter.ToString(m_buffer, m_offset, len);
+        var value = Encoding.UTF8.GetString(m_buffer, m_offset, len);
         m_offset += len;
         return value;
     }

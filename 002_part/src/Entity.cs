@@ -23,9 +23,6 @@ public sealed class Entity : MonoBehaviour
 
     float m_initHealth;
     float m_health;
-    /// <summary>
-    /// This starts false and is never set true here, so IsAlive reads false even before any death.
-    /// </summary>
     bool m_isAlive;
 
     EntityHeading m_heading;
@@ -56,6 +53,7 @@ public sealed class Entity : MonoBehaviour
     {
         m_initHealth = pInitHealth;
         m_health = pInitHealth;
+        m_isAlive = true;
         m_healthEmitter.SetValue(new HealthStateData(m_health, m_initHealth));
         return this;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using UnityEngine;
 
@@ -109,7 +110,7 @@ public class GameLogger : ILogger
 
     void WriteToFile(string pString)
     {
-
+        File.AppendAllText(Path.Combine(Application.persistentDataPath, "GameLog.txt"), pString + "\n");
     }
 
     string GetFullLogString()

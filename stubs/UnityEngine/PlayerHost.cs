@@ -151,7 +151,7 @@ namespace UnityEngine
                     if (graphic is Text text)
                         Print($"{PathOf(transform)}: {text.text.Replace("\n", " | ")}");
                     else if (graphic is Image image && image.sprite != null)
-                        Print($"{PathOf(transform)}: [{image.sprite.name}]");
+                        Print($"{PathOf(transform)}: [{image.sprite.name}]" + (image.fillAmount < 1 ? $" fill {image.fillAmount:0.00}" : ""));
                 }
             }
         }
@@ -170,7 +170,8 @@ namespace UnityEngine
         private static void PrintNode(Transform pTransform, int pDepth)
         {
             var gameObject = pTransform.gameObject;
-            var components = gameObject.m_components.Where(c => !(c is Transform) && !c.m_destroyed).Select(c => c.GetType().Name);
+            var components = gameObject.m_components.Where(c => !(c is Transform) && !c.m_destroyed)
+                .Select(c => c is Animator animator && animator.Parameters.Any() ? $"Animator {string.Join(" ", animator.Parameters)}" : c.GetType().Name);
             var state = gameObject.activeSelf ? "" : " (inactive)";
             var tag = gameObject.tag == "Untagged" ? "" : $" tag={gameObject.tag}";
             var layer = gameObject.layer == 0 ? "" : $" layer={LayerMask.LayerToName(gameObject.layer)}";

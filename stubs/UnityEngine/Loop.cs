@@ -352,7 +352,6 @@ namespace UnityEngine
             if (s_sceneLoad != null && s_sceneLoad.allowSceneActivation && s_sceneLoad.progress >= 0.9f && FrameCount > s_sceneLoad.m_requestFrame)
             {
                 var operation = s_sceneLoad;
-                s_sceneLoad = null;
                 BuildScene(operation.m_sceneName);
                 operation.progress = 1f;
                 operation.isDone = true;
@@ -398,6 +397,7 @@ namespace UnityEngine
         /// <summary>Destroys every object not kept by DontDestroyOnLoad, then builds the named scene.</summary>
         public static void BuildScene(string pName)
         {
+            s_sceneLoad = null;
             foreach (var gameObject in Objects.Where(o => o.transform.parent == null && !o.m_keepOnLoad).ToArray())
                 DestroyHierarchy(gameObject, true);
             s_pendingDestroy.RemoveAll(p => Object.IsNull(p.target));

@@ -117,6 +117,7 @@ public class PlayerShooterController : MonoBehaviour
         m_shooterStateSubscribtion?.Dispose();
 
         m_model = pModel;
+        m_model?.Init(this, m_stat);
 
         if(m_weapon != null)
         {

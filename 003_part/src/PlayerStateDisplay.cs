@@ -48,7 +48,8 @@ public class PlayerStateDisplay : MonoBehaviour
         {
             int current = 0;
 
-            var fullCount = pState.Hunger / 2;
+            // Negative hunger counts as no full bar, so every bar shows as empty.
+            var fullCount = Mathf.Max(pState.Hunger / 2, 0);
             for (int i = 0; i < fullCount; i++)
             {
                 if (i < m_hungerBarImages.Length)
@@ -58,8 +59,7 @@ public class PlayerStateDisplay : MonoBehaviour
             }
             current += fullCount;
 
-            // An odd hunger gives one half bar. Negative hunger gives -1 here and is not treated
-            // as odd, so every bar shows as empty.
+            // An odd hunger gives one half bar; a negative one gives -1 here and is not odd.
             if (pState.Hunger % 2 == 1 && current < m_hungerBarImages.Length)
             {
                 m_hungerBarImages[current].sprite = m_hungerSprites[1];

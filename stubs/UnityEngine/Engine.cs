@@ -31,7 +31,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_released = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_tapped = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; internal set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
@@ -41,13 +40,6 @@ namespace UnityEngine
 
         internal static void Press(KeyCode key) => s_pressed.Add(key);
         internal static void Release(KeyCode key) => s_released.Add(key);
-
-        /// <summary>Held for one frame, let go on the next.</summary>
-        internal static void Tap(KeyCode key)
-        {
-            s_pressed.Add(key);
-            s_tapped.Add(key);
-        }
 
         internal static void BeginFrame()
         {
@@ -65,13 +57,6 @@ namespace UnityEngine
             }
             s_pressed.Clear();
             s_released.Clear();
-        }
-
-        internal static void EndFrame()
-        {
-            foreach (var key in s_tapped)
-                s_released.Add(key);
-            s_tapped.Clear();
         }
     }
 

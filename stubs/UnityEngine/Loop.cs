@@ -378,7 +378,6 @@ namespace UnityEngine
                 s_pendingDestroy.Remove(pending);
                 DestroyNow(pending.target);
             }
-            Input.EndFrame();
         }
 
         // ---- scenes ----

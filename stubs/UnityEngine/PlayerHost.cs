@@ -54,7 +54,9 @@ namespace UnityEngine
                 case "key":
                     if (TryKey(parts, out var tapped))
                     {
-                        Input.Tap(tapped);
+                        Input.Press(tapped);
+                        RunFrames(1);
+                        Input.Release(tapped);
                         RunFrames(1);
                     }
                     break;

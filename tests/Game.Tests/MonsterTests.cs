@@ -1,0 +1,44 @@
+using System.Linq;
+using Photon.Pun;
+using UnityEngine;
+using Xunit;
+
+public class MonsterTests
+{
+    static Monster Zombie(Vector3 pPosition)
+    {
+        var monster = PhotonNetwork.InstantiateRoomObject("Prefabs/Monster/1", pPosition, Quaternion.identity).GetComponent<Monster>();
+        monster.Bind(-1);
+        return monster;
+    }
+
+    [Fact]
+    public void WalkingNearbyDrawsAggro_TheMonsterChases_AndHitsOnContactWithACooldown()
+    {
+        GameRun.Room();
+        var monster = Zombie(GameRun.Player.transform.position + new Vector3(-3.5f, 0, 0));
+        GameRun.Run("frame 5");
+        Assert.Equal(Vector2.zero, monster.GetComponent<Rigidbody2D>().velocity);
+        GameRun.Run("hold A", "frame 10", "release A");
+        var output = GameRun.Run("wait 5");
+        var hits = output.Split('\n').Count(l => l.Contains("[audio] Player_Hit"));
+        Assert.InRange(hits, 2, 6);
+        Assert.Equal(100f - 10 * hits, GameRun.Player.GetComponent<Entity>().Health);
+    }
+
+    [Fact]
+    public void BulletsDamageIt_CritsMultiply_AndItDiesIntoADeadBody()
+    {
+        GameRun.Room();
+        var monster = Zombie(GameRun.Player.transform.position + new Vector3(-3f, 0, 0));
+        GameRun.Player.GetComponent<IPlayerModel>().Stat.AddDecorator(new PlayerStatDecorator(PlayerStatType.CriticalOdd, 1));
+        GameRun.Run("key R", "wait 1.6", "mouse 690 540");
+        var output = GameRun.Run("key Mouse0", "frame 10");
+        Assert.Contains("[audio] Zombie_Hit", output);
+        Assert.Equal(21f, monster.GetComponent<Entity>().Health);
+        output = GameRun.Run("hold Mouse0", "wait 1", "release Mouse0", "frame");
+        Assert.Contains("[audio] Zombie_Dead", output);
+        Assert.True(monster == null);
+        Assert.Single(GameObject.FindGameObjectsWithTag("ZombieDead"));
+    }
+}

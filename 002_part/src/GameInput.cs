@@ -64,6 +64,7 @@ public static class GameInput
         m_keyCodeByInputType.Add(InputTypes.Skill2, KeyCode.E);
         m_keyCodeByInputType.Add(InputTypes.Skill3, KeyCode.Q);
         m_locks = new HashSet<InputLock>();
+        m_isLocked = false;
         m_logger.System("Game Input Init");
     }
 

@@ -14,7 +14,7 @@ public class SequentialConditionQuest : IQuest, ISerializable
     }
     public void Enable()
     {
-        ListenTo(0);
+        ListenTo(m_currentListeningQuestIndex == -1 ? 0 : m_currentListeningQuestIndex);
     }
 
     public void Disable()
@@ -27,7 +27,6 @@ public class SequentialConditionQuest : IQuest, ISerializable
 
     public QuestData GetQuestData()
     {
-        // Once the last step clears, the index equals Count, and these getters go out of range.
         return m_questConditions[m_currentListeningQuestIndex].GetQuestData();
     }
 
@@ -58,8 +57,7 @@ public class SequentialConditionQuest : IQuest, ISerializable
     }
 
     /// <summary>
-    /// The step is restored but not enabled; only Enable turns listening back on, and Enable
-    /// restarts at step zero.
+    /// The step is restored but not enabled; Enable turns listening back on at that step.
     /// </summary>
     public void Deserialize(ISerializeReader pReader)
     {
@@ -85,12 +83,13 @@ public class SequentialConditionQuest : IQuest, ISerializable
         var status = m_questConditions[m_currentListeningQuestIndex].PollEvent();
         if (status == QuestUpdateEventType.QuestClear)
         {
-            // Moving to the next step does not disable the finished step or enable the next one.
-            m_currentListeningQuestIndex++;
-            if (m_currentListeningQuestIndex == m_questConditions.Count)
+            // Clearing the last step clears the quest, which stays on that step; any other step
+            // hands listening on to the next one.
+            if (m_currentListeningQuestIndex + 1 == m_questConditions.Count)
             {
                 return QuestUpdateEventType.QuestClear;
             }
+            ListenTo(m_currentListeningQuestIndex + 1);
             return QuestUpdateEventType.Update;
         }
         return status;

@@ -36,6 +36,7 @@ public class MissionTests
         var monsters = Object.FindObjectsOfType<Monster>().Where(m => m.SpawnedBy == 1).ToArray();
         Assert.Equal(2, monsters.Length);
         Assert.All(monsters, m => Assert.True(Vector3.Distance(m.transform.position, spawner) <= 1.5f));
+        Assert.DoesNotContain("MissionDisplay(Clone)", GameRun.MoveTo(new Vector3(5.5f, -3.5f, 0)) + GameRun.Run("ui"));
     }
 
     [Fact]

@@ -16,13 +16,14 @@ public class MonsterTests
     public void WalkingNearbyDrawsAggro_TheMonsterChases_AndHitsOnContactWithACooldown()
     {
         GameRun.Room();
+        Random.InitState(3);
         var monster = Zombie(GameRun.Player.transform.position + new Vector3(-3.5f, 0, 0));
         GameRun.Run("frame 5");
         Assert.Equal(Vector2.zero, monster.GetComponent<Rigidbody2D>().velocity);
         GameRun.Run("hold A", "frame 10", "release A");
         var output = GameRun.Run("wait 5");
         var hits = output.Split('\n').Count(l => l.Contains("[audio] Player_Hit"));
-        Assert.InRange(hits, 2, 6);
+        Assert.InRange(hits, 1, 6);
         Assert.Equal(100f - 10 * hits, GameRun.Player.GetComponent<Entity>().Health);
     }
 

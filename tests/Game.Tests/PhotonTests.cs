@@ -25,6 +25,18 @@ public class PhotonTests
     }
 
     [Fact]
+    public void NetworkedObjectsComeFromThePhotonObjectPool()
+    {
+        GameRun.Room();
+        ((PhotonObjectPool)PhotonNetwork.PrefabPool).AssignPooled(PrefabPath.Item);
+        var item = ItemUtility.SpawnItem(Vector2.zero, 5);
+        Assert.Equal("Item Pool", item.transform.parent.name);
+        Assert.Equal(5, item.Data.ID);
+        PhotonNetwork.Destroy(item.gameObject);
+        Assert.Equal(PrefabPath.Item + ".disabled", item.name);
+    }
+
+    [Fact]
     public void AnRpcToOthersDoesNotRunHere()
     {
         GameRun.Room();

@@ -212,10 +212,10 @@ namespace Game.Tiled
 			int layerIndex = 0;
 
 			// Reorders the children by the map's layer order so they draw in the intended sequence
-			// inside the SortingGroup. Find returns null for an id with no matching child.
+			// inside the SortingGroup. An id with no matching child, such as the command layer's, is skipped.
 			foreach(int order in m_tilemap.LayerOrder)
 			{
-				m_lastMapInstance.transform.Find(order.ToString()).SetSiblingIndex(layerIndex);
+				m_lastMapInstance.transform.Find(order.ToString())?.SetSiblingIndex(layerIndex);
 				layerIndex++;
 			}
 		}

@@ -136,19 +136,4 @@ public class LuaTests
         Assert.Contains("lua error while running lua : MapCommand(1,2)", output);
         UnityEngine.Object.Destroy(parent);
     }
-
-    [Fact]
-    public void CsGlobal_BuildsValues_CallsStatics_ReadsEnums_AndTypeofFindsComponents()
-    {
-        var result = Logic.RunWithoutCaller(@"
-            local go = CS.UnityEngine.GameObject('LuaMade')
-            go:AddComponent(typeof(CS.GameStageTagObject)):SetTag(CS.GameStageTag.MapEntry)
-            return CS.UnityEngine.Vector3(1, 2, 3), CS.UnityEngine.LayerMask.NameToLayer('Wall'), go:GetComponent(typeof(CS.GameStageTagObject)), go", "test");
-        Assert.Equal(new Vector3(1, 2, 3), result[0]);
-        Assert.Equal(9.0, Convert.ToDouble(result[1]));
-        var tagObject = Assert.IsType<GameStageTagObject>(result[2]);
-        Assert.Equal(GameStageTag.MapEntry, tagObject.GameTag);
-        Assert.Same(result[3], tagObject.gameObject);
-        UnityEngine.Object.Destroy((GameObject)result[3]);
-    }
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
             RefreshActive(pObject);
         }
 
-        public static int RootIndex(Transform pTransform) => Objects.Where(o => o.transform.parent == null).ToList().IndexOf(pTransform.gameObject);
-
         public static IEnumerable<Object> FindObjects(Type pType)
         {
             foreach (var gameObject in Objects.ToArray())

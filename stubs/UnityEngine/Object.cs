@@ -222,7 +222,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Loop.StopCoroutine(routine);
         public void StopCoroutine(IEnumerator routine) => Loop.StopCoroutine(this, routine);
         public void StopAllCoroutines() => Loop.StopAllCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

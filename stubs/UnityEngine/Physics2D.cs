@@ -20,8 +20,6 @@ namespace UnityEngine
         public Vector2 velocity { get => m_velocity; set => m_velocity = value; }
         public float gravityScale { get => m_gravityScale; set => m_gravityScale = value; }
         public RigidbodyType2D bodyType { get => m_bodyType; set => m_bodyType = value; }
-        public float mass { get => m_mass; set => m_mass = value; }
-        public Vector2 position { get => transform.position; set => transform.position = value; }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
             m_velocity += mode == ForceMode2D.Impulse ? force / m_mass : force / m_mass * Time.fixedDeltaTime;

@@ -55,7 +55,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => m_bools[name] = value;
         public bool GetBool(string name) => m_bools.TryGetValue(name, out var value) && value;
         public void SetTrigger(string name) => m_triggers.Add(name);
-        public void ResetTrigger(string name) => m_triggers.Remove(name);
         internal IEnumerable<string> Parameters
         {
             get

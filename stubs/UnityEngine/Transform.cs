@@ -50,8 +50,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 pPoint)
         {
@@ -69,7 +67,7 @@ namespace UnityEngine
         private static float Divide(float a, float b) => b == 0 ? 0 : a / b;
 
         public Transform parent { get => m_parent; set => SetParent(value, true); }
-        public Transform root => m_parent == null ? this : m_parent.root;
+        internal Transform root => m_parent == null ? this : m_parent.root;
         public int childCount => m_children.Count;
         public Transform GetChild(int index) => m_children[index];
 
@@ -95,8 +93,6 @@ namespace UnityEngine
             Loop.RefreshActive(gameObject);
         }
 
-        public int GetSiblingIndex() => m_parent == null ? Loop.RootIndex(this) : m_parent.m_children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (m_parent == null)
@@ -104,8 +100,6 @@ namespace UnityEngine
             m_parent.m_children.Remove(this);
             m_parent.m_children.Insert(Math.Clamp(index, 0, m_parent.m_children.Count), this);
         }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         /// <summary>A name, or a path of names joined by '/', among the children.</summary>
         public Transform Find(string pPath)

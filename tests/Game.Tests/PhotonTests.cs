@@ -40,7 +40,7 @@ public class PhotonTests
     public void AnRpcToOthersDoesNotRunHere()
     {
         GameRun.Room();
-        UnitySingletonHelper<BulletController>.GetOrFind().SpawnBullet(7, Vector2.zero, Vector2.right);
+        UnitySingletonHelper<BulletController>.GetOrFind().SpawnBullet(7, Vector2.zero, new Vector2(1, 0));
         Assert.Single(Object.FindObjectsOfType<Projectile>());
     }
 

@@ -228,9 +228,6 @@ public class UnityHelperTests
         body.AddForce(3, 4);
         body.AddForce(new Vector2(1, 0));
         Assert.Equal(new Vector2(4, 4), rigidbody.velocity);
-        rigidbody.mass = 2;
-        body.AddForce(2, 2);
-        Assert.Equal(new Vector2(5, 5), rigidbody.velocity);
         body.ClearVelocity();
         Assert.Equal(Vector2.zero, rigidbody.velocity);
     }

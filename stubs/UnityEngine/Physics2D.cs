@@ -231,14 +231,6 @@ namespace UnityEngine
             }
         }
 
-        private static bool CircleBox(Vector2 pCenter, float pRadius, Collider2D pBox)
-        {
-            var c = pBox.Center;
-            var e = pBox.HalfExtents;
-            var closest = new Vector2(Mathf.Clamp(pCenter.x, c.x - e.x, c.x + e.x), Mathf.Clamp(pCenter.y, c.y - e.y, c.y + e.y));
-            return (closest - pCenter).sqrMagnitude < pRadius * pRadius;
-        }
-
         private static bool InMask(Collider2D pCollider, int pLayerMask) => (pLayerMask & (1 << pCollider.gameObject.layer)) != 0;
 
         private static int Fill(IEnumerable<Collider2D> pFound, Collider2D[] pResults)
@@ -256,7 +248,7 @@ namespace UnityEngine
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = -1) =>
             Fill(ActiveColliders().Where(c => InMask(c, layerMask) && (c.Radius >= 0
                 ? (c.Center - point).sqrMagnitude < (c.Radius + radius) * (c.Radius + radius)
-                : CircleBox(point, radius, c))), results);
+                : CircleInRect(point, radius, c.Center, c.HalfExtents))), results);
 
         public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = -1) =>
             Fill(ActiveColliders().Where(c => InMask(c, layerMask) && (c.Radius >= 0

@@ -81,7 +81,7 @@ namespace Photon.Pun
         private static PhotonHandler s_handler;
 
         public static IPunPrefabPool PrefabPool { get; set; } = new DefaultPool();
-        public static Player LocalPlayer { get; } = new Player { IsLocal = true };
+        public static Player LocalPlayer { get; } = new Player();
         public static bool IsConnected { get; private set; }
         public static bool InRoom => s_room != null;
         public static Room CurrentRoom => s_room?.Room;
@@ -143,7 +143,7 @@ namespace Photon.Pun
             Queue(() =>
             {
                 Callback(t => t.OnJoinedLobby());
-                var rooms = s_rooms.Values.Where(r => r.Room.IsOpen).Select(r => new RoomInfo { Name = r.Room.Name, MaxPlayers = r.Room.MaxPlayers, PlayerCount = r.Room.PlayerCount }).ToList();
+                var rooms = s_rooms.Values.Where(r => r.Room.IsOpen).Select(r => new RoomInfo { Name = r.Room.Name }).ToList();
                 Callback(t => t.OnRoomListUpdate(rooms));
             });
             return true;
@@ -160,7 +160,7 @@ namespace Photon.Pun
                     Callback(t => t.OnCreateRoomFailed(32766, "A game with the specified id already exist."));
                     return;
                 }
-                var room = new ServerRoom { Room = new Room { Name = roomName, MaxPlayers = roomOptions?.MaxPlayers ?? 0 } };
+                var room = new ServerRoom { Room = new Room { Name = roomName } };
                 s_rooms[roomName] = room;
                 Enter(room);
                 Callback(t => t.OnCreatedRoom());

@@ -31,7 +31,6 @@ namespace Photon.Realtime
         public int ActorNumber { get; internal set; } = -1;
         public string NickName { get; set; }
         public Hashtable CustomProperties { get; } = new Hashtable();
-        public bool IsLocal { get; internal set; }
 
         public bool SetCustomProperties(Hashtable propertiesToSet)
         {
@@ -45,8 +44,6 @@ namespace Photon.Realtime
     public class RoomInfo
     {
         public string Name { get; internal set; }
-        public int MaxPlayers { get; internal set; }
-        public virtual int PlayerCount { get; internal set; }
         public bool IsOpen { get; set; } = true;
     }
 
@@ -55,7 +52,6 @@ namespace Photon.Realtime
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
         public Hashtable CustomProperties { get; } = new Hashtable();
         public int MasterClientId { get; internal set; }
-        public override int PlayerCount => Players.Count;
 
         public bool SetCustomProperties(Hashtable propertiesToSet)
         {

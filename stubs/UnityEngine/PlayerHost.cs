@@ -20,8 +20,6 @@ namespace UnityEngine
         /// <summary>Builds the named scene now; later loads happen through SceneManager.</summary>
         public static void LoadScene(string pName) => Loop.BuildScene(pName);
 
-        public static bool QuitRequested => Application.QuitRequested;
-
         public static void RunFrames(int pCount)
         {
             for (var i = 0; i < pCount && !Application.QuitRequested; i++)

@@ -155,7 +155,6 @@ namespace UnityEngine.Tilemaps
         public TileBase GetTile(Vector3Int position) => m_tiles.TryGetValue(position, out var tile) ? tile : null;
         public T GetTile<T>(Vector3Int position) where T : TileBase => GetTile(position) as T;
         public void RefreshAllTiles() { }
-        internal int TileCount => m_tiles.Count;
     }
 
     public class TilemapRenderer : Renderer { }

@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: plain 2D physics. Bodies move by their velocity each fixed step;
-// overlapping shapes send trigger enter/exit (at least one side with a Rigidbody2D) and collision
-// enter between solid colliders; overlap and raycast queries filter by layer mask. No pushing.
+// Stand-in for the Unity engine: plain 2D physics. Each fixed step, overlapping shapes send trigger
+// enter/exit (at least one side with a Rigidbody2D) and collision enter between solid colliders, then
+// bodies move by their velocity; a Dynamic body is pushed out of the solid colliders it overlaps by the
+// shortest way (two Dynamic bodies half each), and a one-way platform (usedByEffector with a
+// PlatformEffector2D) blocks only what meets it from above. Overlap and raycast queries filter by layer mask.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,6 +97,10 @@ namespace UnityEngine
 
         private static readonly Dictionary<(Collider2D, Collider2D), bool> s_contacts = new Dictionary<(Collider2D, Collider2D), bool>();
         private static readonly HashSet<(Collider2D, Collider2D)> s_ignored = new HashSet<(Collider2D, Collider2D)>();
+        private static readonly HashSet<(Collider2D, Collider2D)> s_passing = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>Solid colliders this close still touch, so a pair pushed apart keeps its contact.</summary>
+        private const float CONTACT_SKIN = 0.01f;
 
         private static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) => a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 
@@ -120,18 +126,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Moves the bodies, then sends enter for new contacts and exit for ended ones.</summary>
+        /// <summary>
+        /// Sends enter for new contacts and exit for ended ones where the shapes stand now, as Box2D collides before
+        /// it integrates; then moves the bodies and pushes them out of solid colliders.
+        /// </summary>
         internal static void Simulate(float pDeltaTime)
         {
-            foreach (var body in Loop.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components.OfType<Rigidbody2D>()).ToArray())
-            {
-                if (body.m_destroyed || body.bodyType == RigidbodyType2D.Static)
-                    continue;
-                if (body.bodyType == RigidbodyType2D.Dynamic)
-                    body.velocity += gravity * body.gravityScale * pDeltaTime;
-                body.transform.position += (Vector3)(body.velocity * pDeltaTime);
-            }
-
             var shapes = ActiveColliders().Select(c => new Shape(c)).ToArray();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             for (var i = 0; i < shapes.Length; i++)
@@ -145,9 +145,10 @@ namespace UnityEngine
                     if (a.Body != null && a.Body == b.Body)
                         continue;
                     var key = Key(a.Collider, b.Collider);
-                    if (s_ignored.Contains(key) || !a.Overlaps(b))
+                    var isTrigger = a.Collider.isTrigger || b.Collider.isTrigger;
+                    if (s_ignored.Contains(key) || s_passing.Contains(key) || !a.Overlaps(b, isTrigger ? 0 : CONTACT_SKIN))
                         continue;
-                    now[key] = a.Collider.isTrigger || b.Collider.isTrigger;
+                    now[key] = isTrigger;
                 }
             }
             foreach (var ended in s_contacts.Keys.Where(k => !now.ContainsKey(k)).ToArray())
@@ -161,11 +162,61 @@ namespace UnityEngine
                 s_contacts[started.Key] = started.Value;
                 SendPair(started.Key, started.Value, true);
             }
+
+            foreach (var body in Loop.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.m_components.OfType<Rigidbody2D>()).ToArray())
+            {
+                if (body.m_destroyed || body.bodyType == RigidbodyType2D.Static)
+                    continue;
+                if (body.bodyType == RigidbodyType2D.Dynamic)
+                    body.velocity += gravity * body.gravityScale * pDeltaTime;
+                body.transform.position += (Vector3)(body.velocity * pDeltaTime);
+            }
+            Resolve(ActiveColliders().Where(c => !c.isTrigger).ToArray());
         }
+
+        /// <summary>
+        /// Pushes each Dynamic body out of the solid colliders it overlaps, by the shortest way; two Dynamic bodies
+        /// move half each, Static and Kinematic ones not at all. A pair that first meets a one-way platform other
+        /// than from above passes through it until they part.
+        /// </summary>
+        private static void Resolve(Collider2D[] pSolids)
+        {
+            for (var i = 0; i < pSolids.Length; i++)
+            {
+                for (var j = i + 1; j < pSolids.Length; j++)
+                {
+                    var a = new Shape(pSolids[i]);
+                    var b = new Shape(pSolids[j]);
+                    var movesA = a.Body != null && a.Body.bodyType == RigidbodyType2D.Dynamic;
+                    var movesB = b.Body != null && b.Body.bodyType == RigidbodyType2D.Dynamic;
+                    var key = Key(a.Collider, b.Collider);
+                    if (!movesA && !movesB || a.Body == b.Body || s_ignored.Contains(key))
+                        continue;
+                    var push = a.Separation(b);
+                    if (push == Vector2.zero)
+                    {
+                        s_passing.Remove(key);
+                        continue;
+                    }
+                    if (s_passing.Contains(key) || IsOneWay(b.Collider) && push.y <= 0 || IsOneWay(a.Collider) && push.y >= 0)
+                    {
+                        s_passing.Add(key);
+                        continue;
+                    }
+                    if (movesA)
+                        a.Body.transform.position += (Vector3)(movesB ? push / 2 : push);
+                    if (movesB)
+                        b.Body.transform.position -= (Vector3)(movesA ? push / 2 : push);
+                }
+            }
+        }
+
+        private static bool IsOneWay(Collider2D pCollider) => pCollider.usedByEffector && pCollider.GetComponent<PlatformEffector2D>() != null;
 
         /// <summary>A collider that is disabled, deactivated or destroyed ends its contacts at once, with exit messages.</summary>
         internal static void Remove(Collider2D pCollider)
         {
+            s_passing.RemoveWhere(k => k.Item1 == (object)pCollider || k.Item2 == (object)pCollider);
             foreach (var key in s_contacts.Keys.Where(k => k.Item1 == (object)pCollider || k.Item2 == (object)pCollider).ToArray())
             {
                 var isTrigger = s_contacts[key];
@@ -218,17 +269,55 @@ namespace UnityEngine
                 m_radius = pCollider.Radius;
             }
 
-            public bool Overlaps(Shape b)
+            /// <summary>Whether the shapes overlap, or lie closer than pSkin.</summary>
+            public bool Overlaps(Shape b, float pSkin)
             {
                 if (m_radius >= 0 && b.m_radius >= 0)
-                    return (m_center - b.m_center).sqrMagnitude < (m_radius + b.m_radius) * (m_radius + b.m_radius);
+                    return (m_center - b.m_center).sqrMagnitude < (m_radius + b.m_radius + pSkin) * (m_radius + b.m_radius + pSkin);
                 if (m_radius >= 0)
-                    return CircleInRect(m_center, m_radius, b.m_center, b.m_half);
+                    return CircleInRect(m_center, m_radius + pSkin, b.m_center, b.m_half);
                 if (b.m_radius >= 0)
-                    return CircleInRect(b.m_center, b.m_radius, m_center, m_half);
+                    return CircleInRect(b.m_center, b.m_radius + pSkin, m_center, m_half);
                 var d = m_center - b.m_center;
-                return Mathf.Abs(d.x) < m_half.x + b.m_half.x && Mathf.Abs(d.y) < m_half.y + b.m_half.y;
+                return Mathf.Abs(d.x) < m_half.x + b.m_half.x + pSkin && Mathf.Abs(d.y) < m_half.y + b.m_half.y + pSkin;
             }
+
+            /// <summary>The shortest move that takes this shape out of b; zero when they do not overlap.</summary>
+            public Vector2 Separation(Shape b)
+            {
+                if (m_radius >= 0 && b.m_radius >= 0)
+                {
+                    var d = m_center - b.m_center;
+                    var depth = m_radius + b.m_radius - d.magnitude;
+                    return depth <= 0 ? Vector2.zero : (d.sqrMagnitude > 0 ? d.normalized : new Vector2(0, 1)) * depth;
+                }
+                if (m_radius >= 0)
+                    return CircleOutOfRect(m_center, m_radius, b.m_center, b.m_half);
+                if (b.m_radius >= 0)
+                    return -CircleOutOfRect(b.m_center, b.m_radius, m_center, m_half);
+                return BoxOutOfBox(m_center, m_half, b.m_center, b.m_half);
+            }
+        }
+
+        private static Vector2 BoxOutOfBox(Vector2 pCenter, Vector2 pHalf, Vector2 pOtherCenter, Vector2 pOtherHalf)
+        {
+            var d = pCenter - pOtherCenter;
+            var depthX = pHalf.x + pOtherHalf.x - Mathf.Abs(d.x);
+            var depthY = pHalf.y + pOtherHalf.y - Mathf.Abs(d.y);
+            if (depthX <= 0 || depthY <= 0)
+                return Vector2.zero;
+            return depthX < depthY ? new Vector2(d.x < 0 ? -depthX : depthX, 0) : new Vector2(0, d.y < 0 ? -depthY : depthY);
+        }
+
+        /// <summary>A circle whose centre is outside the rectangle leaves it away from the nearest point; one inside, by the nearest side.</summary>
+        private static Vector2 CircleOutOfRect(Vector2 pCenter, float pRadius, Vector2 pRectCenter, Vector2 pHalf)
+        {
+            var closest = new Vector2(Mathf.Clamp(pCenter.x, pRectCenter.x - pHalf.x, pRectCenter.x + pHalf.x), Mathf.Clamp(pCenter.y, pRectCenter.y - pHalf.y, pRectCenter.y + pHalf.y));
+            var d = pCenter - closest;
+            if (d.sqrMagnitude == 0)
+                return BoxOutOfBox(pCenter, new Vector2(pRadius, pRadius), pRectCenter, pHalf);
+            var depth = pRadius - d.magnitude;
+            return depth <= 0 ? Vector2.zero : d.normalized * depth;
         }
 
         private static bool InMask(Collider2D pCollider, int pLayerMask) => (pLayerMask & (1 << pCollider.gameObject.layer)) != 0;

@@ -74,7 +74,7 @@ namespace UnityEngine
                     if (button == null)
                         Print($"no active, interactable button '{argument}'");
                     else
-                        button.onClick.Invoke();
+                        Click(button);
                     break;
                 case "type":
                     var field = parts.Length > 1 ? Find<InputField>(parts[1], f => true) : null;
@@ -102,6 +102,19 @@ namespace UnityEngine
                 default:
                     Print($"unknown command '{parts[0]}'");
                     break;
+            }
+        }
+
+        /// <summary>A listener that throws is logged and the next command runs, as Unity's event system does.</summary>
+        private static void Click(Button pButton)
+        {
+            try
+            {
+                pButton.onClick.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
             }
         }
 
@@ -137,7 +150,7 @@ namespace UnityEngine
 
         private static IEnumerable<Transform> Roots() => Loop.Objects.Where(o => o.transform.parent == null).Select(o => o.transform).ToArray();
 
-        /// <summary>Every visible Text (path: text) and Image sprite; visible means active with every canvas group above it at alpha above 0.</summary>
+        /// <summary>Every visible Text (path: text) and Image sprite; visible means active, with its colour and every canvas group above it at alpha above 0.</summary>
         private static void PrintUI()
         {
             foreach (var transform in Roots().SelectMany(Walk))
@@ -146,7 +159,7 @@ namespace UnityEngine
                     continue;
                 foreach (var graphic in transform.gameObject.GetComponents<Graphic>())
                 {
-                    if (!graphic.enabled)
+                    if (!graphic.enabled || graphic.color.a <= 0)
                         continue;
                     if (graphic is Text text)
                         Print($"{PathOf(transform)}: {text.text.Replace("\n", " | ")}");

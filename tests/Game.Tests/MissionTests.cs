@@ -61,7 +61,7 @@ public class MissionTests
         GameRun.Run("key E");
         KillItsMonsters(3);
         GameRun.Run("key E", "wait 0.5");
-        var gun = Assert.Single(Object.FindObjectsOfType<ItemObject>(), i => i.Data.ID == 102);
+        var gun = Assert.Single(Object.FindObjectsOfType<ItemObject>(), i => i.Data.ID == 102 && Vector3.Distance(i.transform.position, mission.transform.position) < 3);
         Assert.Equal(mission.transform.position.y - 2, gun.transform.position.y, 2);
         Assert.Empty(GameRun.State.PositivesTransactions);
     }

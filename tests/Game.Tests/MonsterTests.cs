@@ -28,6 +28,32 @@ public class MonsterTests
     }
 
     [Fact]
+    public void AStandingPlayerIsBittenOncePerItsCooldown_UntilDead()
+    {
+        GameRun.Room();
+        Random.InitState(5);
+        Zombie(GameRun.Player.transform.position + new Vector3(-2f, 0, 0));
+        GameRun.Run("hold A", "frame 2", "release A");
+        var bites = new System.Collections.Generic.List<float>();
+        for (int i = 0; i < 60 * 15 && GameRun.Player.GetComponent<Entity>().Health > 0; i++)
+        {
+            if (GameRun.Run("frame").Contains("[audio] Player_Hit"))
+                bites.Add(Time.time);
+        }
+        Assert.Equal(10, bites.Count);
+        Assert.All(bites.Skip(1).Zip(bites), pair => Assert.InRange(pair.First - pair.Second, 1f, 1.1f));
+    }
+
+    [Fact]
+    public void AZombieTouchingThePlayerIsHitByABulletSpawnedInsideIt()
+    {
+        GameRun.Room();
+        var monster = Zombie(GameRun.Player.transform.position + new Vector3(-0.8f, 0, 0));
+        GameRun.Run("key R", "wait 1.6", "mouse 690 540", "key Mouse0");
+        Assert.True(monster.GetComponent<Entity>().Health < 30f);
+    }
+
+    [Fact]
     public void BulletsDamageIt_CritsMultiply_AndItDiesIntoADeadBody()
     {
         GameRun.Room();

@@ -19,6 +19,19 @@ public class PlayTests
     }
 
     [Fact]
+    public void WallsStopThePlayer_AndTheLedgeOnlyFromAbove()
+    {
+        GameRun.Room();
+        GameRun.Run("hold A", "wait 4.5", "release A", "frame");
+        Assert.Equal(new Vector3(1.4f, -3.5f, 0), GameRun.Player.transform.position);
+        GameRun.MoveTo(new Vector3(5, -10, 0));
+        GameRun.Run("hold W", "wait 1.5", "release W", "frame");
+        Assert.True(GameRun.Player.transform.position.y > -6f);
+        GameRun.Run("hold S", "wait 1", "release S", "frame");
+        Assert.Equal(-6.6f, GameRun.Player.transform.position.y, 3);
+    }
+
+    [Fact]
     public void RollDashes_ThenWaitsForItsCooldown()
     {
         GameRun.Room();

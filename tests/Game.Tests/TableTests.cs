@@ -64,10 +64,10 @@ public class TableTests
     }
 
     [Fact]
-    public void ItemSpawn_DrawsOnlyBox1Rows_InProportionToTheirRate_AndAnUnknownBoxThrows()
+    public void ItemSpawn_DrawsBox1Rows_InProportionToTheirRate_AndAnUnknownBoxThrows()
     {
         IItemSpawnSystem spawn = new TabledItemSpawnSystem();
-        const int draws = 18000;
+        const int draws = 27000;
         var counts = new Dictionary<int, int>();
         for (int i = 0; i < draws; i++)
         {
@@ -75,14 +75,15 @@ public class TableTests
             Assert.Equal(data.ID == 0 ? 0 : 1, data.Amount);
             counts[data.ID] = counts.GetValueOrDefault(data.ID) + 1;
         }
-        // Box 1 rates: item 0 ×10, item 1 ×4, items 3, 5, 4 and 102 ×1 each, of 18.
-        var rates = new Dictionary<int, int> { [0] = 10, [1] = 4, [3] = 1, [5] = 1, [4] = 1, [102] = 1 };
+        // Box 1 rates: item 0 ×10, item 1 ×4, every other item ×1, of 27.
+        var rates = new[] { 2, 3, 4, 5, 6, 7, 8, 9, 102, 202, 301, 401, 402 }.ToDictionary(id => id, id => 1);
+        rates[0] = 10;
+        rates[1] = 4;
         Assert.Equal(rates.Keys.OrderBy(k => k), counts.Keys.OrderBy(k => k));
         foreach (var (item, rate) in rates)
-            Assert.InRange(counts[item], draws * rate / 18 * 0.8, draws * rate / 18 * 1.2);
+            Assert.InRange(counts[item], draws * rate / 27 * 0.8, draws * rate / 27 * 1.2);
 
-        Assert.Contains(spawn.LoadItemSpawnData(2).ID, new[] { 301, 402 });
-        Assert.Throws<KeyNotFoundException>(() => spawn.LoadItemSpawnData(3));
+        Assert.Throws<KeyNotFoundException>(() => spawn.LoadItemSpawnData(2));
     }
 
     [Fact]

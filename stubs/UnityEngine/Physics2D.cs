@@ -312,8 +312,7 @@ namespace UnityEngine
         /// <summary>A circle whose centre is outside the rectangle leaves it away from the nearest point; one inside, by the nearest side.</summary>
         private static Vector2 CircleOutOfRect(Vector2 pCenter, float pRadius, Vector2 pRectCenter, Vector2 pHalf)
         {
-            var closest = new Vector2(Mathf.Clamp(pCenter.x, pRectCenter.x - pHalf.x, pRectCenter.x + pHalf.x), Mathf.Clamp(pCenter.y, pRectCenter.y - pHalf.y, pRectCenter.y + pHalf.y));
-            var d = pCenter - closest;
+            var d = pCenter - ClosestInRect(pCenter, pRectCenter, pHalf);
             if (d.sqrMagnitude == 0)
                 return BoxOutOfBox(pCenter, new Vector2(pRadius, pRadius), pRectCenter, pHalf);
             var depth = pRadius - d.magnitude;
@@ -344,11 +343,11 @@ namespace UnityEngine
                 ? CircleInRect(c.Center, c.Radius, point, size / 2)
                 : Mathf.Abs(c.Center.x - point.x) < c.HalfExtents.x + size.x / 2 && Mathf.Abs(c.Center.y - point.y) < c.HalfExtents.y + size.y / 2)), results);
 
-        private static bool CircleInRect(Vector2 pCenter, float pRadius, Vector2 pRectCenter, Vector2 pHalf)
-        {
-            var closest = new Vector2(Mathf.Clamp(pCenter.x, pRectCenter.x - pHalf.x, pRectCenter.x + pHalf.x), Mathf.Clamp(pCenter.y, pRectCenter.y - pHalf.y, pRectCenter.y + pHalf.y));
-            return (closest - pCenter).sqrMagnitude < pRadius * pRadius;
-        }
+        private static Vector2 ClosestInRect(Vector2 pPoint, Vector2 pRectCenter, Vector2 pHalf) =>
+            new Vector2(Mathf.Clamp(pPoint.x, pRectCenter.x - pHalf.x, pRectCenter.x + pHalf.x), Mathf.Clamp(pPoint.y, pRectCenter.y - pHalf.y, pRectCenter.y + pHalf.y));
+
+        private static bool CircleInRect(Vector2 pCenter, float pRadius, Vector2 pRectCenter, Vector2 pHalf) =>
+            (ClosestInRect(pCenter, pRectCenter, pHalf) - pCenter).sqrMagnitude < pRadius * pRadius;
 
         /// <summary>Every collider the ray crosses, nearest first; one that holds the origin is hit at distance 0.</summary>
         public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = -1)

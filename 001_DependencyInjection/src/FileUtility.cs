@@ -5,9 +5,9 @@ public static class FileUtility
 {
     public static void Save(string pPath, byte[] pBytes)
     {
-        // Paths sit under a Save folder in persistentDataPath. File.Create throws if that folder
-        // does not exist.
+        // Paths sit under a Save folder in persistentDataPath, created on the first save.
         var path = Path.Combine(Application.persistentDataPath,"Save", pPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         if (File.Exists(path))
         {
             File.Delete(path);

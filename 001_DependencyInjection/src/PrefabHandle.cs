@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+[Serializable]
 public class PrefabHandle
 {
     readonly IInstantiator m_instantiator;
@@ -10,10 +11,9 @@ public class PrefabHandle
     public PrefabHandle()
     {
         // The instantiator comes from the global service provider. Only the two-argument
-        // constructor takes one directly.
+        // constructor takes one directly. The prefab is filled in by serialization after this
+        // constructor has run.
         m_instantiator = DependencyInjection.ServiceProvider.Global.GetService<IInstantiator>();
-        if(m_prefab == null)
-            throw new NullReferenceException("Prefab is not set");
     }
     
     public PrefabHandle(string pPath)

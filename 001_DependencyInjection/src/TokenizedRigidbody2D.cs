@@ -59,9 +59,9 @@ public class TokenizedRigidobdy2D : MonoBehaviour
 
     private void Awake()
     {
-        // Goes through the property, which also fills the cached field that the other methods use
-        // directly.
-        Rigidbody.gravityScale = m_initialGravityScale;
+        // Goes through the property, as the other methods do, so they also work before Awake; a
+        // token added before Awake keeps its scale.
+        Rigidbody.gravityScale = m_gravityScaleStack.Any() ? m_gravityScaleStack.Last().Value : m_initialGravityScale;
     }
 
     public void AddToken(GravityScaleToken pToken)
@@ -72,7 +72,7 @@ public class TokenizedRigidobdy2D : MonoBehaviour
         {
             return pA.Value.CompareTo(pB.Value);
         });
-        m_rigidbody.gravityScale = pToken.Value;
+        Rigidbody.gravityScale = m_gravityScaleStack.Last().Value;
     }
 
     public void RemoveToken(GravityScaleToken pToken)
@@ -83,18 +83,18 @@ public class TokenizedRigidobdy2D : MonoBehaviour
         // With no tokens left, the serialized initial scale is restored.
         if (m_gravityScaleStack.Any())
         {
-            m_rigidbody.gravityScale = m_gravityScaleStack.Last().Value;
+            Rigidbody.gravityScale = m_gravityScaleStack.Last().Value;
         }
         else
         {
-            m_rigidbody.gravityScale = m_initialGravityScale;
+            Rigidbody.gravityScale = m_initialGravityScale;
         }
     }
 
     public void AddForce(Vector2 pPower)
     {
         // Impulse mode applies the whole vector at once as a change in momentum.
-        m_rigidbody.AddForce(pPower, ForceMode2D.Impulse);
+        Rigidbody.AddForce(pPower, ForceMode2D.Impulse);
     }
 
     public void AddForce(float pX, float pY)
@@ -104,6 +104,6 @@ public class TokenizedRigidobdy2D : MonoBehaviour
 
     public void ClearVelocity()
     {
-        m_rigidbody.velocity = new Vector2(0, 0);
+        Rigidbody.velocity = new Vector2(0, 0);
     }
 }

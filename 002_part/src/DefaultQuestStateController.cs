@@ -60,25 +60,27 @@ public class DefaultQuestStateController : IQuestStateController
 
     public void Deserialize(ISerializeReader pReader, IQuestFactory pFactory)
     {
-        // Old quests are disabled before the list is cleared, so they stop listening.
-        foreach (var item in m_quests)
-        {
-            item.Disable();
-        }
-        m_quests.Clear();
+        var quests = new List<IQuest>();
         var count = pReader.ReadInt();
         for (int i = 0; i < count; ++i)
         {
             var questNum = pReader.ReadInt();
             var quest = pFactory.CreateQuest(questNum);
             quest.Deserialize(pReader);
-            m_quests.Add(quest);
+            quests.Add(quest);
         }
         var checkNum = pReader.ReadInt();
-        // The failure is only detected after the list has already been replaced.
+        // A failed read leaves the current quests as they were.
         if (checkNum != CHECK_NUM)
         {
             throw new InvalidDataException($"check num is {checkNum}");
         }
+        // Old quests are disabled before the list is replaced, so they stop listening.
+        foreach (var item in m_quests)
+        {
+            item.Disable();
+        }
+        m_quests.Clear();
+        m_quests.AddRange(quests);
     }
 }

@@ -65,9 +65,9 @@ public class GameEvents<T>
         {
             return;
         }
-        // A listener that registers or unregisters during OnEvent changes the list mid-loop, which
-        // makes foreach throw.
-        foreach (var listener in m_eventListeners)
+        // A copy is walked, so a listener may register or unregister during OnEvent; the change
+        // applies from the next fire.
+        foreach (var listener in m_eventListeners.ToArray())
         {
             listener?.OnEvent(pEvent);
         }

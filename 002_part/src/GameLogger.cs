@@ -21,9 +21,7 @@ public class GameLogger : ILogger
 
         public string GetLogString()
         {
-            // The last bracket has no matching opening bracket, so the format reads "[time][type]
-            // : content]".
-            return string.Format("[{0}][{1}] : {2}]", LogTime, LogType, LogContent);
+            return string.Format("[{0}][{1}] : {2}", LogTime, LogType, LogContent);
         }
     }
 

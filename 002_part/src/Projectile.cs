@@ -74,12 +74,12 @@ public class Projectile : MonoBehaviour
 
     void Update()
     {
-        // With 0.5 left and a 0.6 frame, the value drops to -0.1 and Release runs once; afterwards
-        // the guard stops further countdown.
+        // With 0.5 left and a 0.6 frame, the value drops to -0.1 and Release runs once; a frame
+        // that lands exactly on zero releases too. Afterwards the guard stops further countdown.
         if (m_leftLifeTime != -1f && m_leftLifeTime > 0f)
         {
             m_leftLifeTime -= Time.deltaTime;
-            if (m_leftLifeTime < 0f) Release();
+            if (m_leftLifeTime <= 0f) Release();
         }
 
         OnUpdate();

@@ -60,13 +60,15 @@ public class TabledItemSpawnSystem : IItemSpawnSystem
         private int m_totalWeight;
         private GenericCol::List<ItemRate_TableRow> m_items;
         private Sys::Random m_random;
+        private static readonly Sys::Random s_random = new Sys::Random();
 
         public WeightedRandom()
         {
             m_totalWeight = 0;
             m_items = new GenericCol::List<ItemRate_TableRow>();
-            // Each pool seeds its own Random when it is created.
-            m_random = new Sys::Random();
+            // Every pool draws from one shared Random, so pools made in the same tick do not
+            // repeat each other's picks.
+            m_random = s_random;
         }
 
         public void AddItem(ItemRate_TableRow pItem)

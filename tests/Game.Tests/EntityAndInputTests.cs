@@ -224,7 +224,7 @@ public class EntityAndInputTests
         var logger = new GameLogger(true, false);
         GameRun.Capture(logger.Init);
         Kit.UseServices(logger);
-        Assert.Contains("[System] : Game Input Init]", GameRun.Capture(GameInput.Init));
+        Assert.Contains("[System] : Game Input Init\n", GameRun.Capture(GameInput.Init));
         GameRun.Run("hold Space", "frame");
         Assert.True(GameInput.GetKeyDown(InputTypes.Jump) && GameInput.GetKey(InputTypes.Jump));
         GameRun.Run("release Space", "frame");
@@ -241,7 +241,7 @@ public class EntityAndInputTests
         GameInput.Unlock(second);
         Assert.True(GameInput.GetKey(InputTypes.Skill2) && GameInput.GetKeyDown(InputTypes.Skill2));
 
-        Assert.Contains("[Error] : GAMEINPUT :: 99 is not found]", GameRun.Capture(() => Assert.False(GameInput.GetKey((InputTypes)99))));
+        Assert.Contains("[Error] : GAMEINPUT :: 99 is not found\n", GameRun.Capture(() => Assert.False(GameInput.GetKey((InputTypes)99))));
         GameInput.Lock(first);
         GameRun.Capture(GameInput.Init);
         Assert.False(GameInput.IsLocked);
@@ -262,7 +262,7 @@ public class EntityAndInputTests
             Debug.LogError("boom");
         });
         var lines = File.ReadAllLines(file);
-        foreach (var end in new[] { "[System] : Logger Initiated.]", "[System] : 1920 x 1080]", "[Game] : shot fired]", "[Error] : boom" })
+        foreach (var end in new[] { "[System] : Logger Initiated.", "[System] : 1920 x 1080", "[Game] : shot fired", "[Error] : boom" })
             Assert.Contains(lines, l => l.EndsWith(end));
         Assert.DoesNotContain(lines, l => l.Contains("before init"));
     }

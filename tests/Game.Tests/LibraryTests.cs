@@ -121,17 +121,18 @@ public class LibraryTests
         Kit.UseServices(logger);
         var viaListener = new List<int>();
         var direct = new List<int>();
-        var listener = new EventListener<Ping>(p => viaListener.Add(p.N));
+        EventListener<Ping> listener = null;
+        listener = new EventListener<Ping>(p => { viaListener.Add(p.N); listener.Unregister(); });
         listener.Register();
         GameEvents<Ping>.Instance.Register(new EventListener<Ping>(p => direct.Add(p.N)));
 
+        // The first listener unregisters itself while the event fires; the next one still gets it.
         var output = GameRun.Capture(() => GameEvents<Ping>.Instance.Fire(new Ping(1)));
-        listener.Unregister();
         GameEvents<Ping>.Instance.Fire(new Ping(2));
 
         Assert.Equal(new[] { 1 }, viaListener);
         Assert.Equal(new[] { 1, 2 }, direct);
-        Assert.Contains("[Event] : Ping { N = 1 }]", output);
+        Assert.Contains("[Event] : Ping { N = 1 }\n", output);
     }
 
     [Fact]
@@ -251,7 +252,9 @@ public class LibraryTests
     [Fact]
     public void FileUtility_RoundTrip_MissingThrows()
     {
-        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Save"));
+        var folder = Path.Combine(Application.persistentDataPath, "Save");
+        if (Directory.Exists(folder))
+            Directory.Delete(folder, true);
         FileUtility.Save("slot.bin", new byte[] { 1, 2, 3 });
         FileUtility.Save("slot.bin", new byte[] { 9 });
         Assert.Equal(new byte[] { 9 }, FileUtility.Load("slot.bin"));

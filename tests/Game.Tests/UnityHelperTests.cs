@@ -91,6 +91,8 @@ public class UnityHelperTests
         var parent = new GameObject("parent").transform;
         Assert.Same(parent, handle.Instantiate(parent).transform.parent);
         Assert.Equal("Prefab load from path [Prefabs/Nope] is null", Assert.Throws<NullReferenceException>(() => new PrefabHandle("Prefabs/Nope")).Message);
+        var serialized = new PrefabHandle().Set("m_prefab", Resources.Load<GameObject>("Prefabs/Sound"));
+        Assert.Equal("Sound(Clone)", serialized.Instantiate().name);
 
         var recorder = new RecordingInstantiator();
         new PrefabHandle("Prefabs/Sound", recorder).Instantiate(parent);
@@ -217,6 +219,7 @@ public class UnityHelperTests
         body.AddToken(high);
         Assert.Equal(3f, rigidbody.gravityScale);
         body.AddToken(low);
+        Assert.Equal(3f, rigidbody.gravityScale);
         body.AddToken(middle);
         body.RemoveToken(middle);
         Assert.Equal(3f, rigidbody.gravityScale);
@@ -230,6 +233,13 @@ public class UnityHelperTests
         Assert.Equal(new Vector2(4, 4), rigidbody.velocity);
         body.ClearVelocity();
         Assert.Equal(Vector2.zero, rigidbody.velocity);
+
+        // A token added from another script's Awake, before this one's, holds through it.
+        var early = Kit.Inactive("early");
+        var earlyRigidbody = early.AddComponent<Rigidbody2D>();
+        early.AddComponent<TokenizedRigidobdy2D>().Set("m_initialGravityScale", 2f).AddToken(high);
+        early.SetActive(true);
+        Assert.Equal(3f, earlyRigidbody.gravityScale);
     }
 
     [Fact]

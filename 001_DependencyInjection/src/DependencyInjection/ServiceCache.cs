@@ -21,8 +21,9 @@ namespace DependencyInjection
         public static void Assign(int pID, Func<ServiceProvider, T> pCtor, bool pIsSingleton = false)
         {
             m_ctor[pID] = pCtor;
-            // Re-assigning without the flag does not clear an earlier singleton mark for this ID.
+            // Re-assigning without the flag clears an earlier singleton mark for this ID.
             if (pIsSingleton) m_singletons.Add(pID);
+            else m_singletons.Remove(pID);
         }
         
         /// <summary>

@@ -79,6 +79,10 @@ namespace Game.Lua
         {
             if(m_luaEnv != null)
             {
+                // Delegates taken from the old env are let go first; the env refuses to be
+                // disposed while they are held.
+                foreach (var obj in m_createdLuaObjects)
+                    obj.Release();
                 m_luaEnv.Dispose();
             }
             m_luaEnv = new LuaEnv();
@@ -141,6 +145,9 @@ namespace Game.Lua
         
         public object[] RunWithoutCaller(LuaFile pLua)
         {
+            if(pLua.Text == null)
+                return null;
+
             try
             {
                 return m_luaEnv.DoString(pLua.Text, pLua.Name);

@@ -76,6 +76,7 @@ public class DefaultshooterModel : IPlayerShooterModel
                 m_isReloading = false;
                 m_leftAmmo = (int)pProvider.GetValue(PlayerStatType.MaxBullet);
                 m_reloadStateEmitter.SetValue(new ReloadState(m_leftReloadTime, m_maxReloadTime, false));
+                m_stateEmitter.SetValue(new ShooterState(m_currentWeaponData, m_leftAmmo, (int)pProvider.GetValue(PlayerStatType.MaxBullet), false));
             }
             return;
         }

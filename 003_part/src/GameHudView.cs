@@ -122,7 +122,7 @@ public class GameHudView : MonoBehaviour, IGameHudView
     }
 
     /// <summary>
-    /// A null list leaves every holder as it was; holders beyond the new count are not hidden here.
+    /// A null list leaves every holder as it was; holders beyond the new count are hidden.
     /// </summary>
     private void OnItemDataReceive(IEnumerable<ItemData> pItemData)
     {
@@ -135,6 +135,11 @@ public class GameHudView : MonoBehaviour, IGameHudView
             m_itemHolders[iter].Bind(data);
             m_itemHolders[iter].Show();
             ++iter;
+        }
+
+        for(; iter < m_itemHolders.Count; ++iter)
+        {
+            m_itemHolders[iter].Hide();
         }
 
         // Sorts holders by bound item in descending order, then reorders siblings to match so the

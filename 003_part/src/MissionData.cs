@@ -25,9 +25,7 @@ public struct MissionData
         Reward = pReward;
         MissionPoint = pQuestPoint;
         SpawnID = pSpawnID;
-        // SpawnPoint is given pSpawnID, so SpawnPoint always equals SpawnID and pSpawnPoint is
-        // never read.
-        SpawnPoint = pSpawnID;
+        SpawnPoint = pSpawnPoint;
         IsRewardGun = pIsRewardGun;
         Owner = pMissionOwner;
     }

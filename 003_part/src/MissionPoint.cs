@@ -39,7 +39,7 @@ public class MissionPoint : MonoBehaviour
         else if (missionObject.State == MissionStateType.DoingMission)
         {
             // 몬스터 위치로 이동
-            MonsterSpawner monsterSpawner = MonsterSpawner.FindMonsterSpawner(m_missionData.SpawnID);
+            MonsterSpawner monsterSpawner = MonsterSpawner.FindMonsterSpawner(m_missionData.SpawnPoint);
             LocateAt(monsterSpawner.transform.position, GameSpriteLoader.LoadIcon(IconTypes.QuestAcceptable));
         }
         else if (missionObject.State == MissionStateType.Clearable)

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +9,7 @@ using UnityEngine;
 public class NextDayObject : MonoBehaviour
 {
     private int m_playerCount;
+    private HashSet<PlayerController> m_countedPlayers = new HashSet<PlayerController>();
     private Coroutine m_fadeRoutine;
 
     private void OnTriggerEnter2D(Collider2D collision)
@@ -18,8 +20,7 @@ public class NextDayObject : MonoBehaviour
         }
 
         PlayerController controller = collision.GetComponent<PlayerController>();
-        // Dead players are not counted. A player who dies inside is skipped on exit as well, so
-        // the count stays one too high.
+        // A player who enters dead is not counted, and so is not counted down on leaving.
         if (controller.IsDead)
         {
             return;
@@ -30,6 +31,7 @@ public class NextDayObject : MonoBehaviour
             FindObjectOfType<Popup>().ShowPopup(new PopupModel(GameTextLoader.Load(3109)));
         }
 
+        m_countedPlayers.Add(controller);
         m_playerCount++;
 
         if (UnitySingletonHelper<GameStateController>.GetOrFind().CheckPlayerCountForNextDay(m_playerCount))
@@ -48,7 +50,7 @@ public class NextDayObject : MonoBehaviour
         }
 
         PlayerController controller = collision.GetComponent<PlayerController>();
-        if (controller.IsDead)
+        if (!m_countedPlayers.Remove(controller))
         {
             return;
         }

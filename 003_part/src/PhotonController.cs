@@ -43,6 +43,7 @@ public class PhotonController : MonoBehaviourPunCallbacks
     private void Awake()
     {
         m_playerList = new List<Photon.Realtime.Player>();
+        m_roomList = new List<RoomInfo>();
 
         m_photonStateEmitter = new Emitter<PhotonState>(PhotonState.Start);
         m_playerListEmitter = new Emitter<IEnumerable<Photon.Realtime.Player>>(m_playerList);
@@ -74,13 +75,25 @@ public class PhotonController : MonoBehaviourPunCallbacks
         m_gameController.OnConnected();
     }
 
+    /// <summary>
+    /// The first update after joining the lobby holds every room; later ones hold only the rooms
+    /// that changed.
+    /// </summary>
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {
-        m_roomList = roomList;
+        foreach (RoomInfo room in roomList)
+        {
+            m_roomList.RemoveAll((known) => known.Name == room.Name);
+            if (!room.RemovedFromList)
+            {
+                m_roomList.Add(room);
+            }
+        }
     }
 
     public override void OnJoinedLobby()
     {
+        m_roomList.Clear();
         PhotonNetwork.LocalPlayer.NickName = m_nicknameInput;
 
         SetState(PhotonState.ConnectedLobby);
@@ -169,8 +182,10 @@ public class PhotonController : MonoBehaviourPunCallbacks
 
         m_gameController.OnPlayerListUpdated(m_playerList);
 
+        // The server numbers actors in join order from 1, so two players joining at once still get
+        // different ids.
         PhotonHashtable customProperty = PhotonNetwork.CurrentRoom.CustomProperties;
-        int photonPlayerID = (int)customProperty[PlayerID];
+        int photonPlayerID = PhotonNetwork.LocalPlayer.ActorNumber - 1;
 
         customProperty[PlayerID] = photonPlayerID + 1;
         PhotonNetwork.CurrentRoom.SetCustomProperties(customProperty);

@@ -123,7 +123,7 @@ public class PlayerShooterController : MonoBehaviour
         {
             // The weapon is handed on again so the new model knows what is equipped, which also
             // empties its magazine.
-            m_model.SetCurrentWeapon(new WeaponData(m_weapon.Name, m_weapon.ID), m_stat);
+            m_model?.SetCurrentWeapon(new WeaponData(m_weapon.Name, m_weapon.ID), m_stat);
         }
 
         m_reloadStateSubscribtion = pModel?.ReloadStateEmitter.Subscribe(m_reloadStateRepeater);

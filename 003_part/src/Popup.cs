@@ -89,15 +89,15 @@ public class Popup : MonoBehaviour
 
     private void OnPositive()
     {
-        // The action runs before the popup closes, so it may open another popup that the pending
-        // close tween will then end.
-        m_model.Positive();
+        // The popup starts closing before the action runs, so an action that opens another popup
+        // cancels the close.
         HidePopup();
+        m_model.Positive();
     }
 
     private void OnNegative()
     {
-        m_model.Negative();
         HidePopup();
+        m_model.Negative();
     }
 }

@@ -60,8 +60,11 @@ public class UIAniPlayer : MonoBehaviour
             this.m_aniClipByState.Add(item.StateName, item);
         }
 
-        // First() throws when the set has no clips.
+        // First() throws when the set has no clips. The clip that was playing belonged to the old
+        // set, so playback stops until the next ChangeState, which may name the same state again.
         this.m_nowClip = this.m_aniClipByState.Values.First();
+        this.m_currentIndex = -1;
+        this.m_currentState = null;
     }
 
     /// <summary>

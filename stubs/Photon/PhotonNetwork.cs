@@ -237,7 +237,7 @@ namespace Photon.Pun
             foreach (var view in s_views.Values.ToArray())
             {
                 if (view != null)
-                    PrefabPool.Destroy(view.gameObject);
+                    ReturnToPool(view.gameObject);
             }
             s_views.Clear();
             s_room = null;
@@ -320,7 +320,14 @@ namespace Photon.Pun
             s_room.Rpcs.RemoveAll(r => ids.Contains(r.ViewID));
             foreach (var id in ids)
                 s_views.Remove(id);
-            PrefabPool.Destroy(targetGo);
+            ReturnToPool(targetGo);
+        }
+
+        /// <summary>As PUN does, the object is disabled before the pool destroys or keeps it.</summary>
+        private static void ReturnToPool(GameObject pGameObject)
+        {
+            pGameObject.SetActive(false);
+            PrefabPool.Destroy(pGameObject);
         }
 
         internal static void SendRpc(PhotonView pView, string pMethod, RpcTarget pTarget, object[] pArgs)

@@ -45,6 +45,7 @@ namespace Photon.Realtime
     {
         public string Name { get; internal set; }
         public bool IsOpen { get; set; } = true;
+        public bool RemovedFromList { get; internal set; }
     }
 
     public class Room : RoomInfo

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,20 @@ public class DayTests
         Assert.Contains("[log] Ending Day", output);
         Assert.Equal(2, GameRun.State.TimeEmitter.LastValue.Dates);
         Assert.True(dayBlock == null);
+    }
+
+    [Fact]
+    public void APlayerWhoDiesInsideTheNextDayObject_IsCountedDownOnLeaving()
+    {
+        GameRun.Room();
+        StartNextDay();
+        var nextDay = GameRun.Find<NextDayObject>();
+        int Counted() => (int)typeof(NextDayObject).GetField("m_playerCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(nextDay);
+        Assert.Equal(1, Counted());
+        GameRun.Player.GetComponent<Entity>().TakeDamage(999);
+        GameRun.MoveTo(new Vector3(1.5f, -3.5f, 0));
+        Assert.True(GameRun.Player.IsDead);
+        Assert.Equal(0, Counted());
     }
 
     [Fact]

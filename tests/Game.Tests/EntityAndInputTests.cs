@@ -202,6 +202,15 @@ public class EntityAndInputTests
         ani.Set("m_forceLoop", true).ChangeState("HIT");
         GameRun.Run("frame 14");
         Assert.Equal("3", image.sprite.name);
+
+        // A new set at run time, while HIT shows its second frame, plays HIT from the new set.
+        var other = ScriptableObject.CreateInstance<AniSet>();
+        other.Clips = new List<AniClip> { new AniClip { StateName = "HIT", Sprites = new[] { Icon("5") }, FramePerSecond = 10, Loop = true } };
+        GameRun.Run("frame 7");
+        ani.SetAni(other);
+        ani.ChangeState("HIT");
+        Assert.DoesNotContain("[exception]", GameRun.Run("frame 14"));
+        Assert.Equal("5", image.sprite.name);
     }
 
     [Fact]

@@ -17,6 +17,9 @@ public class ItemTests
         Assert.Contains("GameHud(Clone)/Items/Holder(Clone)/Icon: [5]", ui);
         Assert.DoesNotContain("ItemDisplay(Clone)", ui);
         Assert.Equal(8f, GameRun.Player.GetComponent<IPlayerModel>().Stat.GetValue(PlayerStatType.Damage));
+
+        GameRun.Find<GameHudView>().ItemDataReceiver.OnReceive(new ItemData[0]);
+        Assert.DoesNotContain("Items/Holder(Clone)/Icon", GameRun.Run("ui"));
     }
 
     [Fact]

@@ -37,6 +37,13 @@ public class MissionTests
         Assert.Equal(2, monsters.Length);
         Assert.All(monsters, m => Assert.True(Vector3.Distance(m.transform.position, spawner) <= 1.5f));
         Assert.DoesNotContain("MissionDisplay(Clone)", GameRun.MoveTo(new Vector3(5.5f, -3.5f, 0)) + GameRun.Run("ui"));
+
+        // A mission's spawn point may name another spawner than its spawn data does.
+        new MissionModel(new MissionData(9, 0, 0, 0, 0, 0, 1, 1, 3, false, "")).Activate();
+        var third = MonsterSpawner.FindMonsterSpawner(3).transform.position;
+        var gathered = Object.FindObjectsOfType<Monster>().Where(m => m.SpawnedBy == 9).ToArray();
+        Assert.Equal(2, gathered.Length);
+        Assert.All(gathered, m => Assert.True(Vector3.Distance(m.transform.position, third) <= 1.5f));
     }
 
     [Fact]

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using UnityEngine;
@@ -12,6 +15,20 @@ public class PhotonTests
         Assert.Equal(1, PhotonNetwork.CurrentRoom.CustomProperties[PhotonController.PlayerID]);
         Assert.Equal(0, PhotonNetwork.LocalPlayer.CustomProperties[PhotonController.PlayerID]);
         Assert.Contains("GameHud(Clone)/Player/ID: P0", GameRun.Run("ui"));
+    }
+
+    [Fact]
+    public void ALobbyUpdateWithOnlyTheChangedRooms_KeepsTheKnownOnes()
+    {
+        GameRun.Room();
+        var known = PhotonNetwork.CurrentRoom.Name;
+        GameRun.Room();
+        var changed = PhotonNetwork.CurrentRoom.Name;
+        GameRun.Title();
+        var photon = GameRun.Find<PhotonController>();
+        var rooms = (List<Photon.Realtime.RoomInfo>)typeof(PhotonController).GetField("m_roomList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(photon);
+        photon.OnRoomListUpdate(rooms.Where(r => r.Name == changed).ToList());
+        Assert.True(photon.JoinRoom(known));
     }
 
     [Fact]
@@ -34,6 +51,7 @@ public class PhotonTests
         Assert.Equal(5, item.Data.ID);
         PhotonNetwork.Destroy(item.gameObject);
         Assert.Equal(PrefabPath.Item + ".disabled", item.name);
+        Assert.False(item.gameObject.activeSelf);
     }
 
     [Fact]

@@ -50,6 +50,7 @@ public class PlayTests
         var shooter = GameRun.Player.GetComponent<PlayerShooterController>();
         Assert.Contains("[audio] NoAmmo", GameRun.Run("mouse 690 270", "key Mouse0", "frame"));
         Assert.Contains("[audio] Reload_Rifle", GameRun.Run("key R", "wait 1.6"));
+        Assert.Equal(30, shooter.ShooterStateEmitter.LastValue.LeftBullet);
         var shot = GameRun.Run("key Mouse0");
         Assert.Contains("[audio] Fire_SMG", shot);
         var bullet = Assert.Single(Bullets());
@@ -57,6 +58,10 @@ public class PlayTests
         Assert.Equal(29, shooter.ShooterStateEmitter.LastValue.LeftBullet);
         GameRun.Run("hold Mouse0", "wait 0.5", "release Mouse0", "frame");
         Assert.InRange(shooter.ShooterStateEmitter.LastValue.LeftBullet, 23, 25);
+
+        shooter.BindModel(null);
+        shooter.BindModel(new DefaultshooterModel());
+        Assert.Equal((102, 0), (shooter.ShooterStateEmitter.LastValue.Data.ID, shooter.ShooterStateEmitter.LastValue.LeftBullet));
     }
 
     [Fact]

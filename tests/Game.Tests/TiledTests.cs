@@ -75,6 +75,31 @@ public class TiledTests
     }
 
     [Fact]
+    public void ParseTileMap_ClearsTheFlipFlagsOfGids_AndReadsFractionsInAnyCulture()
+    {
+        // 2147483650 is gid 2 flipped horizontally, 3221225476 gid 4 flipped both ways.
+        const string xml = @"<map width='2' height='1' tilewidth='16' tileheight='16' nextlayerid='3' nextobjectid='2'>
+ <layer id='1' name='Fixed' class='0' width='2' height='1'><data encoding='csv'>2147483650,1</data></layer>
+ <layer id='2' name='Chunked' class='1' width='2' height='1'><data encoding='csv'><chunk x='0' y='0' width='2' height='1'>3221225476,0</chunk></data></layer>
+ <objectgroup id='3' name='Props'><object id='1' name='Crate' gid='2147483658' x='12.5' y='40.25' width='16' height='16'/></objectgroup>
+</map>";
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var map = TiledParser.ParseTileMap(xml);
+            Assert.Equal(new[] { 2, 1 }, map.Layers[0].chunks[0].Data);
+            Assert.Equal(new[] { 4, 0 }, map.Layers[1].chunks[0].Data);
+            var crate = map.ObjetGroups[0].objects[0];
+            Assert.Equal((10, 12.5f, 40.25f), (crate.gid, crate.x, crate.y));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ParseTileset_ReadsTheSheet_AndTheImageCollection()
     {
         var sheet = TiledParser.ParseTileset(Read("Town_Tiles.tsx"));
@@ -108,6 +133,29 @@ public class TiledTests
 
         var error = Assert.Throws<System.Exception>(() => loader.Get("Nowhere"));
         Assert.Equal("Nowhere is not assigned for tilemap", error.Message);
+    }
+
+    [Fact]
+    public void MapLoader_KeepsSameNamedTilesetsOfMapsInOtherFolders_Apart()
+    {
+        var root = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(Path.Combine(root, "a"));
+        Directory.CreateDirectory(Path.Combine(root, "b"));
+        // The map in the folder listed first uses its Shared.tsx as a sheet, the other as images.
+        var folders = Directory.GetFileSystemEntries(root);
+        void Write(string pFolder, string pFile, string pText) => File.WriteAllText(Path.Combine(pFolder, pFile), pText);
+        const string map = "<map width='1' height='1' tilewidth='16' tileheight='16' nextlayerid='1' nextobjectid='1'><tileset firstgid='1' source='Shared.tsx'/></map>";
+        Write(folders[0], "Sheet.tmx", map);
+        Write(folders[0], "Shared.tsx", "<tileset name='Shared' tilewidth='16' tileheight='16' tilecount='8' columns='4'><image source='Town_Tiles.png'/></tileset>");
+        File.Copy(Path.Combine(MapFolder, "Town_Tiles.png"), Path.Combine(folders[0], "Town_Tiles.png"));
+        Write(folders[1], "Images.tmx", map);
+        Write(folders[1], "Shared.tsx", "<tileset name='Shared' tilewidth='16' tileheight='32' tilecount='1' columns='0'><tile id='0'><image source='Tree.png'/></tile></tileset>");
+        File.Copy(Path.Combine(MapFolder, "Tree.png"), Path.Combine(folders[1], "Tree.png"));
+
+        var loader = new TiledGameMapLoader(root);
+        Assert.NotNull(loader.Get("Sheet").Asset.GetTile(1));
+        Assert.Equal(32f, loader.Get("Images").Asset.GetSprite(1).rect.height);
+        Directory.Delete(root, true);
     }
 
     [Fact]
@@ -212,6 +260,17 @@ public class TiledTests
             Assert.Equal(new[] { "1", "2", "3", "4" }, map.Cast<Transform>().Select(t => t.name));
             Assert.Equal(6, map.Find("3").childCount);
             Assert.Equal(new[] { "Tree", "Crate" }, map.Find("4").Cast<Transform>().Select(t => t.name));
+
+            // A collision object with other properties but no HalfTile is a plain wall.
+            var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Walls.tmx");
+            File.WriteAllText(file, @"<map width='2' height='1' tilewidth='16' tileheight='16' nextlayerid='2' nextobjectid='2'>
+ <objectgroup id='1' name='Collision'><object id='1' x='0' y='0' width='32' height='16'><properties><property name='Note' value='gate'/></properties></object></objectgroup>
+</map>");
+            typeof(TiledRenderer).GetField("m_tilemapPath", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(renderer, file);
+            Press(renderer, "Reload");
+            var wall = Field<GameObject>(renderer, "m_lastMapInstance").transform.Find("1/collider");
+            Assert.Equal(new Vector2(2, 1), wall.GetComponent<BoxCollider2D>().size);
+            Assert.Null(wall.GetComponent<PlatformEffector2D>());
         }
         finally
         {

@@ -72,5 +72,9 @@ public class WorldTests
         popup.HidePopup();
         Assert.Contains("Popup(Clone)/Holder/Text: hello", GameRun.Run("wait 0.2", "ui"));
         Assert.DoesNotContain("Popup(Clone)", GameRun.Run("wait 0.2", "ui"));
+
+        popup.ShowPopup(new PopupModel("sure?", () => popup.ShowPopup(new PopupModel("done", () => { }))));
+        Assert.Contains("Popup(Clone)/Holder/Text: done", GameRun.Run("wait 0.4", "click Yes", "wait 0.4", "ui"));
+        Assert.Equal(1f, holder.localScale.x);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -130,6 +131,15 @@ namespace Tiled
 
 	public class TiledParser
 	{
+		/// <summary>
+		/// A gid is unsigned, and its top four bits are Tiled's flip and rotation flags; the tile's
+		/// id is what is left once they are cleared.
+		/// </summary>
+		private static int TileID(uint pGid)
+		{
+			return (int)(pGid & 0x0FFFFFFF);
+		}
+
 		private static TiledTilesetRef ParseTileset(XElement tilesetElement)
 		{
 			TiledTilesetRef tileset = new TiledTilesetRef
@@ -147,12 +157,13 @@ namespace Tiled
 			tiledObject.name = objectElement.Attribute("name")?.Value ?? "";
 			// Objects without a gid are shapes rather than sprites; 0 marks them for the stage
 			// builder to skip or treat as collision.
-			tiledObject.gid = int.Parse(objectElement.Attribute("gid")?.Value??"0");
+			tiledObject.gid = TileID(uint.Parse(objectElement.Attribute("gid")?.Value??"0"));
 
-			tiledObject.x = float.Parse(objectElement.Attribute("x").Value);
-			tiledObject.width = float.Parse(objectElement.Attribute("width")?.Value??"0");
-			tiledObject.y = float.Parse(objectElement.Attribute("y").Value);
-			tiledObject.height = float.Parse(objectElement.Attribute("height")?.Value ?? "0");
+			// Tiled writes numbers with a dot, whatever the culture of the machine reading them.
+			tiledObject.x = float.Parse(objectElement.Attribute("x").Value, CultureInfo.InvariantCulture);
+			tiledObject.width = float.Parse(objectElement.Attribute("width")?.Value??"0", CultureInfo.InvariantCulture);
+			tiledObject.y = float.Parse(objectElement.Attribute("y").Value, CultureInfo.InvariantCulture);
+			tiledObject.height = float.Parse(objectElement.Attribute("height")?.Value ?? "0", CultureInfo.InvariantCulture);
 
 			var properties = objectElement.Element("properties")?.Elements("property")
 				?? Enumerable.Empty<XElement>();
@@ -258,9 +269,9 @@ namespace Tiled
 						}
 						chunk.Data =
 							chunkElement.Value.Split(',', StringSplitOptions.RemoveEmptyEntries)
-							.Select((s) => { if(int.TryParse(s, out var result))
+							.Select((s) => { if(uint.TryParse(s, out var result))
 								{
-									return result;
+									return TileID(result);
 								}
 								Debug.LogError(s);
 								return 0;
@@ -277,7 +288,7 @@ namespace Tiled
 					chunk.Height = layer.height;
 					chunk.Data =
 						layerElement.Element("data").Value.Split(',', StringSplitOptions.RemoveEmptyEntries)
-						.Select(int.Parse).ToArray();
+						.Select((s) => TileID(uint.Parse(s))).ToArray();
 					layer.chunks.Add(chunk);
 				}
 				map.Layers.Add(layer);

@@ -159,19 +159,20 @@ namespace Game.Tiled
 			foreach (var tilesetRef in tiledTilemap.Tilesets)
 			{
 				// Tileset sources resolve relative to the map's own folder.
-				TiledTileset tileset = TiledParser.ParseTileset(File.ReadAllText(Path.Combine(Path.GetDirectoryName(pTilemapPath), tilesetRef.Source)));
+				var source = Path.Combine(Path.GetDirectoryName(pTilemapPath), tilesetRef.Source);
+				TiledTileset tileset = TiledParser.ParseTileset(File.ReadAllText(source));
 
 				if (tileset.IsImageTileset)
 				{
 					LoadedImageTileset loadedTileset = TiledLoader.LoadImageTileset(tileset, pCurrentPath, tiledTilemap.TileWidth);
-					// Cached by Source path, so a tileset shared by maps is reloaded and
-					// overwritten each time.
-					m_loadedImageTilesets[tilesetRef.Source] = loadedTileset;
+					// Cached by the resolved path, so same-named tilesets of maps in other folders
+					// stay apart, and a tileset shared by maps is reloaded and overwritten each time.
+					m_loadedImageTilesets[source] = loadedTileset;
 				}
 				else
 				{
 					LoadedTileset loadedTileset = TiledLoader.LoadTilesetFromResourcesAndFilesystem(tileset, pCurrentPath);
-					m_loadedTilesets[tilesetRef.Source] = loadedTileset;
+					m_loadedTilesets[source] = loadedTileset;
 				}
 			}
 			var sprites = new Dictionary<int, Sprite>();
@@ -180,11 +181,10 @@ namespace Game.Tiled
 			foreach (var tilesetRef in tiledTilemap.Tilesets)
 			{
 				var index = 0;
-				// Looked up by Source alone; a source loaded as tiles for any map earlier is
-				// treated as tiles here too.
-				if (!m_loadedTilesets.ContainsKey(tilesetRef.Source))
+				var source = Path.Combine(Path.GetDirectoryName(pTilemapPath), tilesetRef.Source);
+				if (!m_loadedTilesets.ContainsKey(source))
 				{
-					foreach (Sprite sprite in m_loadedImageTilesets[tilesetRef.Source].Images)
+					foreach (Sprite sprite in m_loadedImageTilesets[source].Images)
 					{
 						// Local index plus FirstGid gives the global gid, e.g. FirstGid 33, third
 						// image gives gid 35. Add throws on duplicate gids, whereas tiles below
@@ -194,7 +194,7 @@ namespace Game.Tiled
 					}
 					continue;
 				}
-				foreach (UnityEngine.Tilemaps.Tile tile in m_loadedTilesets[tilesetRef.Source].Tiles)
+				foreach (UnityEngine.Tilemaps.Tile tile in m_loadedTilesets[source].Tiles)
 				{
 					tiles[index + tilesetRef.FirstGid] = tile;
 					index++;

@@ -111,7 +111,8 @@ namespace Game.Tiled
 		{
 			if(m_lastMapInstance != null)
 			{
-				Destroy(m_lastMapInstance);
+				// Pressed from the inspector in edit mode too, where only DestroyImmediate is allowed.
+				DestroyImmediate(m_lastMapInstance);
 			}
 
 			// Tile width in pixels, used to turn map pixel coordinates into world units.
@@ -178,10 +179,11 @@ namespace Game.Tiled
 						colliderObject.transform.position = new Vector3(obj.x / s + boxCollider.size.x / 2f, -obj.y / s - boxCollider.size.y / 2f + 1f);
 						if(obj.properties?.Any() ?? false)
 						{
-							// First() throws if the object has properties but none named HalfTile.
-							if(obj.properties.Where(pro => pro.name.Equals("HalfTile")).First().value == "true")
+							// An object with other properties but none named HalfTile stays a plain wall.
+							if(obj.properties.Where(pro => pro.name.Equals("HalfTile")).FirstOrDefault()?.value == "true")
 							{
 								// A PlatformEffector2D lets bodies pass through from below.
+								boxCollider.usedByEffector = true;
 								colliderObject.AddComponent<PlatformEffector2D>();
 							}
 						}

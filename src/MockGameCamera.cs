@@ -37,7 +37,7 @@ public class MockGameCamera : MonoBehaviour, IGameCamera
     }
     public void SetPosition(Vector3 position)
     {
-        var nextPosition = (Vector3)position;
+        var nextPosition = position;
         // A fixed depth keeps the camera in front of the 2D scene; any z passed in is discarded.
         nextPosition.z = -10.0f;
         transform.position = nextPosition;

@@ -37,9 +37,9 @@ public class SequentialConditionQuest : IQuest, ISerializable
 
     public bool IsConditionCleared()
     {
-        foreach (var conition in m_questConditions)
+        foreach (var condition in m_questConditions)
         {
-            if (!conition.IsConditionCleared())
+            if (!condition.IsConditionCleared())
             {
                 return false;
             }

@@ -15,7 +15,7 @@ public class Projectile : MonoBehaviour
     /// <summary>
     /// Runs only for hits on an Entity other than the excluded one, after damage is applied.
     /// </summary>
-    private IOnEntityCollide m_EntityCollideStrategy = null;
+    private IOnEntityCollide m_entityCollideStrategy = null;
     protected Rigidbody2D m_rigidbody;
 
     private float m_damage = 0f;
@@ -64,7 +64,7 @@ public class Projectile : MonoBehaviour
 
     public void SetStrategy(IOnEntityCollide pOnCollide)
     {
-        m_EntityCollideStrategy = pOnCollide;
+        m_entityCollideStrategy = pOnCollide;
     }
 
     public void SetLifeTime(float pTime)
@@ -101,7 +101,7 @@ public class Projectile : MonoBehaviour
 
             // Zero damage skips TakeDamage but the entity strategy still runs.
             if (m_damage != 0) pEntity.TakeDamage(m_damage);
-            m_EntityCollideStrategy?.OnCollide(pEntity);
+            m_entityCollideStrategy?.OnCollide(pEntity);
         }
     }
 }

@@ -95,13 +95,13 @@ public class Projectile : MonoBehaviour
         // Fires for every collider, including the excluded entity and non-entities.
         m_collideStrategy?.OnCollide(collision);
 
-        if (collision.TryGetComponent(out Entity pEntity))
+        if (collision.TryGetComponent(out Entity entity))
         {
-            if (m_excludeEntity == pEntity) return;
+            if (m_excludeEntity == entity) return;
 
             // Zero damage skips TakeDamage but the entity strategy still runs.
-            if (m_damage != 0) pEntity.TakeDamage(m_damage);
-            m_entityCollideStrategy?.OnCollide(pEntity);
+            if (m_damage != 0) entity.TakeDamage(m_damage);
+            m_entityCollideStrategy?.OnCollide(entity);
         }
     }
 }

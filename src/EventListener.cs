@@ -24,6 +24,6 @@ public class EventListener<T> : IEventListener<T>
 
     public void Unregister()
     {
-        GameEvents<T>.Instance.UnRegister(this);
+        GameEvents<T>.Instance.Unregister(this);
     }
 }   

@@ -48,7 +48,7 @@ public class GameEvents<T>
         m_eventListeners.Add(pListener);
     }
 
-    public void UnRegister(IEventListener<T> pListener)
+    public void Unregister(IEventListener<T> pListener)
     {
         if (m_eventListeners == null)
         {

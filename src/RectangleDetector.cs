@@ -33,10 +33,10 @@ public class RectangleDetector : MonoBehaviour, IDetector
     public GameObject TryDetect()
     {
         // The pivot is an offset from the transform in world units. The box is never rotated.
-        var num = Physics2D.OverlapBoxNonAlloc(m_pointPivot + (Vector2)transform.position, m_size, 0.0f,
+        var hitCount = Physics2D.OverlapBoxNonAlloc(m_pointPivot + (Vector2)transform.position, m_size, 0.0f,
                 m_collider,
                 m_layer);
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < hitCount; ++i)
         {
             if (m_collider[i].gameObject == gameObject)
             {

@@ -97,16 +97,16 @@ public class SkillSystem
     /// </summary>
     public void SetSkillset(int pSkillsetID)
     {
-        var retData = m_skillsetProvider.LoadSkillset(pSkillsetID);
+        var skillIDs = m_skillsetProvider.LoadSkillset(pSkillsetID);
         // Replaces the whole set, so cooldown state of previous skills is dropped.
-        m_skillSet = new SkillSet(retData.Item1, retData.Item2, retData.Item3, retData.Item4, m_skillFactory, m_skillLevelControllerFactory);
+        m_skillSet = new SkillSet(skillIDs.Item1, skillIDs.Item2, skillIDs.Item3, skillIDs.Item4, m_skillFactory, m_skillLevelControllerFactory);
 
         // IDs are published only after the new set is built, so listeners never see IDs without
         // matching skills.
-        m_skillIDEmitters[0].SetValue(retData.Item1.ToString());
-        m_skillIDEmitters[1].SetValue(retData.Item2.ToString());
-        m_skillIDEmitters[2].SetValue(retData.Item3.ToString());
-        m_skillIDEmitters[3].SetValue(retData.Item4.ToString());
+        m_skillIDEmitters[0].SetValue(skillIDs.Item1.ToString());
+        m_skillIDEmitters[1].SetValue(skillIDs.Item2.ToString());
+        m_skillIDEmitters[2].SetValue(skillIDs.Item3.ToString());
+        m_skillIDEmitters[3].SetValue(skillIDs.Item4.ToString());
     }
 
     /// <summary>

@@ -64,8 +64,8 @@ public class DefaultQuestStateController : IQuestStateController
         var count = pReader.ReadInt();
         for (int i = 0; i < count; ++i)
         {
-            var questNum = pReader.ReadInt();
-            var quest = pFactory.CreateQuest(questNum);
+            var questID = pReader.ReadInt();
+            var quest = pFactory.CreateQuest(questID);
             quest.Deserialize(pReader);
             quests.Add(quest);
         }

@@ -15,16 +15,16 @@ public class StateMachine
     /// <summary>
     /// Keys are the integer ids from States, and AddState throws on a duplicate.
     /// </summary>
-    Dictionary<int, IState> m_statesByName;
+    Dictionary<int, IState> m_statesByID;
     IState m_current;
     public StateMachine()
     {
-        m_statesByName = new Dictionary<int, IState>();
+        m_statesByID = new Dictionary<int, IState>();
     }
 
-    public StateMachine AddState(int pStateName, IState pState)
+    public StateMachine AddState(int pStateID, IState pState)
     {
-        m_statesByName.Add(pStateName, pState);
+        m_statesByID.Add(pStateID, pState);
         return this;
     }
 
@@ -33,20 +33,20 @@ public class StateMachine
     /// </summary>
     public void Init(int pState)
     {
-        if (m_statesByName.TryGetValue(pState, out var state))
+        if (m_statesByID.TryGetValue(pState, out var state))
         {
             m_current = state;
             state.Enter();
         }
         else
         {
-            Debug.LogError($"{pState} is not found, existing : {m_statesByName.Keys.ToCommaSeparatedString()}");
+            Debug.LogError($"{pState} is not found, existing : {m_statesByID.Keys.ToCommaSeparatedString()}");
         }
     }
 
     public void ChangeState(int pState)
     {
-        if (m_statesByName.TryGetValue(pState, out var nextState))
+        if (m_statesByID.TryGetValue(pState, out var nextState))
         {
             // The old state exits before the new one enters, and the current state switches only
             // after Enter returns.
@@ -56,7 +56,7 @@ public class StateMachine
         }
         else
         {
-            Debug.LogError($"{pState} is not found, existing : {m_statesByName.Keys.ToCommaSeparatedString()}");
+            Debug.LogError($"{pState} is not found, existing : {m_statesByID.Keys.ToCommaSeparatedString()}");
         }
     }
 

@@ -106,7 +106,7 @@ namespace Tiled
 		public List<int> LayerOrder;
 		public List<TiledMapLayer> Layers;
 		public List<TiledTilesetRef> Tilesets;
-		public List<TiledObjectGroup> ObjetGroups;
+		public List<TiledObjectGroup> ObjectGroups;
 		public List<TiledCommand> Commands;
 	}
 
@@ -295,7 +295,7 @@ namespace Tiled
 			}
 
 			// Command objects are split out so that they never become stage objects.
-			map.ObjetGroups =
+			map.ObjectGroups =
 				mapElement.Elements("objectgroup")
 					  .Where((element) => element.Attribute("name").Value != "CommandLayer")
 					  .Select(ParseObjectGroup).ToList();

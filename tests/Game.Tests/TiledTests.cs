@@ -28,13 +28,13 @@ public class TiledTests
         var walls = map.Layers[1].chunks[0].Data;
         Assert.Equal((6, 5, 0, 6), (walls[0], walls[24], walls[25], walls[383]));
 
-        Assert.Equal(new[] { (3, "Collision", 6), (4, "Props", 2) }, map.ObjetGroups.Select(g => (g.id, g.name, g.objects.Count)));
-        var wall = map.ObjetGroups[0].objects[4];
+        Assert.Equal(new[] { (3, "Collision", 6), (4, "Props", 2) }, map.ObjectGroups.Select(g => (g.id, g.name, g.objects.Count)));
+        var wall = map.ObjectGroups[0].objects[4];
         Assert.Equal((5, "Wall", 0, 224f, 112f, 64f, 16f), (wall.id, wall.name, wall.gid, wall.x, wall.y, wall.width, wall.height));
         Assert.Null(wall.properties);
-        var ledge = Assert.Single(map.ObjetGroups[0].objects[5].properties);
+        var ledge = Assert.Single(map.ObjectGroups[0].objects[5].properties);
         Assert.Equal(("HalfTile", "true"), (ledge.name, ledge.value));
-        var tree = map.ObjetGroups[1].objects[0];
+        var tree = map.ObjectGroups[1].objects[0];
         Assert.Equal(("Tree", 9, 208f, 160f, 16f, 32f), (tree.name, tree.gid, tree.x, tree.y, tree.width, tree.height));
 
         Assert.Equal(20, map.Commands.Count);
@@ -71,7 +71,7 @@ public class TiledTests
         Assert.Equal(new[] { 5, 0 }, layer.chunks[1].Data);
         Assert.Contains("[error] oops", output);
         Assert.Empty(map.Commands);
-        Assert.Empty(map.ObjetGroups);
+        Assert.Empty(map.ObjectGroups);
     }
 
     [Fact]
@@ -90,7 +90,7 @@ public class TiledTests
             var map = TiledParser.ParseTileMap(xml);
             Assert.Equal(new[] { 2, 1 }, map.Layers[0].chunks[0].Data);
             Assert.Equal(new[] { 4, 0 }, map.Layers[1].chunks[0].Data);
-            var crate = map.ObjetGroups[0].objects[0];
+            var crate = map.ObjectGroups[0].objects[0];
             Assert.Equal((10, 12.5f, 40.25f), (crate.gid, crate.x, crate.y));
         }
         finally

@@ -91,7 +91,7 @@ namespace Game.Tiled
 				tilemap.RefreshAllTiles();
 			}
 
-			foreach (var objectGroup in pTilemap.ObjetGroups)
+			foreach (var objectGroup in pTilemap.ObjectGroups)
 			{
 				var container = new GameObject(objectGroup.id.ToString());
 				container.transform.SetParent(gameMapObject.transform);

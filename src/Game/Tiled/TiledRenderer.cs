@@ -161,7 +161,7 @@ namespace Game.Tiled
 				map.RefreshAllTiles();
 			}
 
-			foreach(var group in m_tilemap.ObjetGroups)
+			foreach(var group in m_tilemap.ObjectGroups)
 			{
 				GameObject groupObject = new GameObject(group.id.ToString());
 				groupObject.transform.SetParent(m_lastMapInstance.transform);

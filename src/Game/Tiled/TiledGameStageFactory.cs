@@ -26,9 +26,9 @@ namespace Game.Tiled
 			RunCommands(map.Tilemap, instance);
 			return instance.AddComponent<GameStageObject>();
 		}
-		private void RunCommands(TiledTileMap pTilemap, GameObject pMapInstsance)
+		private void RunCommands(TiledTileMap pTilemap, GameObject pMapInstance)
 		{
-			m_executor.Init(pMapInstsance);
+			m_executor.Init(pMapInstance);
 			float tileWidth = pTilemap.TileWidth;
 			foreach (var command in pTilemap.Commands)
 			{
@@ -38,7 +38,7 @@ namespace Game.Tiled
 					(command.x + tileWidth / 2) / tileWidth,
 					(-command.y - tileWidth / 2) / tileWidth + 1
 				);
-				m_executor.Execute(new CommandData(command.command, pMapInstsance, commandPosition));
+				m_executor.Execute(new CommandData(command.command, pMapInstance, commandPosition));
 			}
 		}
 		private GameObject Install(TiledTileMap pTilemap, TiledAssetData pData)

@@ -151,7 +151,7 @@ namespace Game.Tiled
 
 			// Reorders children to document order; ids without a matching child are skipped, and
 			// repeated ids move an object again.
-			int sindex = 0;
+			int siblingIndex = 0;
 			foreach (var id in pTilemap.LayerOrder)
 			{
 				var tr = gameMapObject.transform.Find(id.ToString());
@@ -159,8 +159,8 @@ namespace Game.Tiled
 				{
 					continue;
 				}
-				tr.SetSiblingIndex(sindex);
-				sindex++;
+				tr.SetSiblingIndex(siblingIndex);
+				siblingIndex++;
 			}
 			return gameMapObject;
 		}

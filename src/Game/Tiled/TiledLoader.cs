@@ -20,7 +20,7 @@ namespace Game.Tiled
 			buffer.Images = new List<Sprite>();
 			foreach(string image in pTileset.Images)
 			{
-				Sprite sprite = SpriteLoader.LoadSprite(Path.Combine(pPath, image), (float)pPixelsPerUnit);
+				Sprite sprite = SpriteLoader.LoadSprite(Path.Combine(pPath, image), pPixelsPerUnit);
 				if(sprite == null)
 				{
 					return null;

@@ -201,8 +201,7 @@ namespace Game.Tiled
 				}
 			}
 
-			var gameMapAssetData = new TiledAssetData(tiles, sprites);
-			m_assets[key] = gameMapAssetData;
+			m_assets[key] = new TiledAssetData(tiles, sprites);
 		}
 
 		/// <summary>

@@ -116,7 +116,7 @@ namespace Game.Tiled
 			}
 
 			// Tile width in pixels, used to turn map pixel coordinates into world units.
-			float s = m_tilemap.TileWidth;
+			float tileWidth = m_tilemap.TileWidth;
 
 			m_lastMapInstance = new GameObject("Game Map");
 			m_lastMapInstance.AddComponent<SortingGroup>();
@@ -131,28 +131,28 @@ namespace Game.Tiled
 				int chunkIndex = 0;
 				foreach(var chunk in layer.chunks)
 				{
-					int n = 0;
-					int m = 0;
+					int x = 0;
+					int y = 0;
 
-					foreach(var i in chunk.Data)
+					foreach(var gid in chunk.Data)
 					{
 						// Gid 0 marks an empty cell. Any other gid must exist in m_tilesByIndex,
 						// or the lookup throws.
-						if(i != 0)
+						if(gid != 0)
 						{
-							var tile = m_tilesByIndex[i];
+							var tile = m_tilesByIndex[gid];
 							// Map rows grow downward while Unity y grows upward, so the row is
 							// negated.
-							map.SetTile(new Vector3Int(chunk.X + n, -chunk.Y - m), tile);
+							map.SetTile(new Vector3Int(chunk.X + x, -chunk.Y - y), tile);
 						}
 
-						n++;
+						x++;
 
 						// Chunk data is row-major; the column wraps after chunk.Width cells.
-						if(n == chunk.Width)
+						if(x == chunk.Width)
 						{
-							n = 0;
-							m++;
+							x = 0;
+							y++;
 						}
 					}
 
@@ -173,10 +173,10 @@ namespace Game.Tiled
 						GameObject colliderObject = new GameObject("collider");
 						colliderObject.transform.SetParent(groupObject.transform);
 						var boxCollider = colliderObject.AddComponent<BoxCollider2D>();
-						boxCollider.size = new Vector3(obj.width / s, obj.height / s);
+						boxCollider.size = new Vector3(obj.width / tileWidth, obj.height / tileWidth);
 						// Positions are the box centre, found from the top-left map corner. The +1
 						// keeps boxes aligned with the tile cells, whose row indices are negated.
-						colliderObject.transform.position = new Vector3(obj.x / s + boxCollider.size.x / 2f, -obj.y / s - boxCollider.size.y / 2f + 1f);
+						colliderObject.transform.position = new Vector3(obj.x / tileWidth + boxCollider.size.x / 2f, -obj.y / tileWidth - boxCollider.size.y / 2f + 1f);
 						if(obj.properties?.Any() ?? false)
 						{
 							// An object with other properties but none named HalfTile stays a plain wall.
@@ -204,7 +204,7 @@ namespace Game.Tiled
 							// to the object's width and height.
 							var size = new Vector2(spriteRenderer.bounds.size.x * sprite.pixelsPerUnit, spriteRenderer.bounds.size.y * sprite.pixelsPerUnit);
 							Debug.Log(size);
-							spriteRenderer.transform.position = new Vector3((obj.x + obj.width / 2f) / s, (-obj.y + obj.height / 2f) / s + 1);
+							spriteRenderer.transform.position = new Vector3((obj.x + obj.width / 2f) / tileWidth, (-obj.y + obj.height / 2f) / tileWidth + 1);
 							spriteRenderer.transform.localScale = new Vector3(obj.width / size.x, obj.height / size.y);
 						}
 					}

@@ -16,7 +16,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     private int m_spawnedBy;
     public int SpawnedBy => m_spawnedBy;
 
-    private Receiver<float> m_deathReceiever;
+    private Receiver<float> m_deathReceiver;
     private Receiver<float> m_hitReceiver;
     private Receiver<bool> m_showReceiver;
 
@@ -46,7 +46,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
         m_aniPlayer = GetComponent<AniPlayer>();
         m_aniPlayer.SetAni(m_aniSet);
 
-        m_deathReceiever = new Receiver<float>(OnDeathReceieved);
+        m_deathReceiver = new Receiver<float>(OnDeathReceived);
         m_hitReceiver = new Receiver<float>(OnHitReceived);
         m_showReceiver = new Receiver<bool>(OnShowReceived);
 
@@ -65,7 +65,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
 
     void Start()
     {
-        m_subscribtion = m_photonEntity.DeathEmitter.Subscribe(m_deathReceiever);
+        m_subscribtion = m_photonEntity.DeathEmitter.Subscribe(m_deathReceiver);
         m_hitSubscribtion = m_photonEntity.HitEmitter.Subscribe(m_hitReceiver);
         m_showSubscribtion = GetComponent<LightVisible>().ShowEmitter.Subscribe(m_showReceiver);
     }
@@ -92,9 +92,9 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
         SoundSystem.Zombie_Hit.PlayGlobal(transform.position);
     }
 
-    private void OnDeathReceieved(float a)
+    private void OnDeathReceived(float pValue)
     {
-        if (a == -1)
+        if (pValue == -1)
             return;
 
         if (!PhotonNetwork.IsMasterClient)

@@ -21,8 +21,8 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     private Receiver<bool> m_showReceiver;
 
     private IDisposable m_subscribtion;
-    private IDisposable m_hitSubscribtion;
-    private IDisposable m_showSubscribtion;
+    private IDisposable m_hitSubscription;
+    private IDisposable m_showSubscription;
 
     private Rigidbody2D m_rigidbody;
     private MonsterStat m_monsterStat;
@@ -66,8 +66,8 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     void Start()
     {
         m_subscribtion = m_photonEntity.DeathEmitter.Subscribe(m_deathReceiver);
-        m_hitSubscribtion = m_photonEntity.HitEmitter.Subscribe(m_hitReceiver);
-        m_showSubscribtion = GetComponent<LightVisible>().ShowEmitter.Subscribe(m_showReceiver);
+        m_hitSubscription = m_photonEntity.HitEmitter.Subscribe(m_hitReceiver);
+        m_showSubscription = GetComponent<LightVisible>().ShowEmitter.Subscribe(m_showReceiver);
     }
 
     private void OnShowReceived(bool pValue)
@@ -138,8 +138,8 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     private void OnDestroy()
     {
         m_subscribtion.Dispose();
-        m_hitSubscribtion.Dispose();
-        m_showSubscribtion.Dispose();
+        m_hitSubscription.Dispose();
+        m_showSubscription.Dispose();
     }
     public void OnReceive(PhotonView message)
     {

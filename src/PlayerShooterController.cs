@@ -74,9 +74,9 @@ public class PlayerShooterController : MonoBehaviour
 
     private MessageRepeater<ReloadState> m_reloadStateRepeater;
 
-    private IDisposable m_reloadStateSubscribtion;
+    private IDisposable m_reloadStateSubscription;
 
-    private IDisposable m_shooterStateSubscribtion;
+    private IDisposable m_shooterStateSubscription;
 
     public IEmittable<ShooterState> ShooterStateEmitter => m_shooterStateRepeater;
 
@@ -113,8 +113,8 @@ public class PlayerShooterController : MonoBehaviour
     /// </summary>
     public void BindModel(IPlayerShooterModel pModel)
     {
-        m_reloadStateSubscribtion?.Dispose();
-        m_shooterStateSubscribtion?.Dispose();
+        m_reloadStateSubscription?.Dispose();
+        m_shooterStateSubscription?.Dispose();
 
         m_model = pModel;
         m_model?.Init(this, m_stat);
@@ -126,8 +126,8 @@ public class PlayerShooterController : MonoBehaviour
             m_model?.SetCurrentWeapon(new WeaponData(m_weapon.Name, m_weapon.ID), m_stat);
         }
 
-        m_reloadStateSubscribtion = pModel?.ReloadStateEmitter.Subscribe(m_reloadStateRepeater);
-        m_shooterStateSubscribtion = pModel?.ShooterStateEmitter.Subscribe(m_shooterStateRepeater);
+        m_reloadStateSubscription = pModel?.ReloadStateEmitter.Subscribe(m_reloadStateRepeater);
+        m_shooterStateSubscription = pModel?.ShooterStateEmitter.Subscribe(m_shooterStateRepeater);
     }
 
     /// <summary>

@@ -10,8 +10,8 @@ public class TitleModel : ITitleModel,
     private PhotonController m_controller;
     private Emitter<PhotonError> m_photonErrorEmitter;
     private Emitter<PhotonState> m_photonStateEmitter;
-    private IDisposable m_errorSubscribtion;
-    private IDisposable m_stateSubscribtion;
+    private IDisposable m_errorSubscription;
+    private IDisposable m_stateSubscription;
 
     public TitleModel()
     {
@@ -26,13 +26,13 @@ public class TitleModel : ITitleModel,
         // Subscribes only once; calling this again looks up the controller but adds no further
         // subscription.
         m_controller = UnitySingletonHelper<PhotonController>.GetOrFind();
-        if(m_errorSubscribtion is null)
+        if(m_errorSubscription is null)
         {
-            m_errorSubscribtion = m_controller.ErrorEmitter.Subscribe(this);
+            m_errorSubscription = m_controller.ErrorEmitter.Subscribe(this);
         }
-        if(m_stateSubscribtion is null)
+        if(m_stateSubscription is null)
         {
-            m_stateSubscribtion = m_controller.StateEmitter.Subscribe(this);
+            m_stateSubscription = m_controller.StateEmitter.Subscribe(this);
         }
     }
 

@@ -100,12 +100,12 @@ public class SimpleObjectPool
 public class PhotonObjectPool : IPunPrefabPool
 {
     Dictionary<string, SimpleObjectPool> m_poolByName;
-    DefaultPool m_deafultPool;
+    DefaultPool m_defaultPool;
 
     public PhotonObjectPool()
     {
         m_poolByName = new Dictionary<string, SimpleObjectPool>();
-        m_deafultPool = new DefaultPool();
+        m_defaultPool = new DefaultPool();
     }
 
     public PhotonObjectPool AssignPooled(string pName)
@@ -124,7 +124,7 @@ public class PhotonObjectPool : IPunPrefabPool
         }
         else
         {
-            m_deafultPool.Destroy(gameObject);
+            m_defaultPool.Destroy(gameObject);
         }
     }
 
@@ -140,7 +140,7 @@ public class PhotonObjectPool : IPunPrefabPool
         }
         else
         {
-            return m_deafultPool.Instantiate(prefabId, position, rotation);
+            return m_defaultPool.Instantiate(prefabId, position, rotation);
         }
     }
 }

@@ -25,18 +25,18 @@ public class LoadingScene : MonoBehaviour
 
     private IEnumerator LoadRoutine()
     {
-        AsyncOperation syncOperation = SceneManager.LoadSceneAsync(m_sceneName);
+        AsyncOperation asyncOperation = SceneManager.LoadSceneAsync(m_sceneName);
         // With activation held back, progress stops at 0.9 until activation is allowed again,
         // which is why the check below uses that value.
-        syncOperation.allowSceneActivation = false;
+        asyncOperation.allowSceneActivation = false;
 
-        while (!syncOperation.isDone)
+        while (!asyncOperation.isDone)
         {
             yield return null;
 
-            if (syncOperation.progress >= 0.9f)
+            if (asyncOperation.progress >= 0.9f)
             {
-                syncOperation.allowSceneActivation = true;
+                asyncOperation.allowSceneActivation = true;
                 yield break;
             }
         }

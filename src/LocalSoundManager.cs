@@ -23,9 +23,9 @@ public class LocalSoundManager : MonoBehaviour
         m_bgmSource.spatialBlend = 0f;
 
         m_clipBySound = new Dictionary<string, SoundPair>();
-        SoundSetting Setting = Resources.Load<SoundSetting>("Sounds/SoundSetting");
+        SoundSetting setting = Resources.Load<SoundSetting>("Sounds/SoundSetting");
 
-        foreach (SoundPair sound in Setting.GetSounds())
+        foreach (SoundPair sound in setting.GetSounds())
         {
             // Add throws on a duplicate sound name, so names in SoundSetting have to be unique.
             m_clipBySound.Add(sound.Name, sound);
@@ -54,9 +54,9 @@ public class LocalSoundManager : MonoBehaviour
     /// </summary>
     private AudioClip GetClip(string pName)
     {
-        if (m_clipBySound.TryGetValue(pName, out SoundPair p))
+        if (m_clipBySound.TryGetValue(pName, out SoundPair sound))
         {
-            return p.GetClip();
+            return sound.GetClip();
         }
         throw new KeyNotFoundException("Sound with " + pName + " is not found");
     }

@@ -142,10 +142,10 @@ public class PlayerController : MonoBehaviour
             return;
 
         m_isDead                        = true;
-        var spriteRendered              = GetComponent<SpriteRenderer>();
-        var color = spriteRendered.color;
+        var spriteRenderer              = GetComponent<SpriteRenderer>();
+        var color = spriteRenderer.color;
         color.a                         = 0.5f;
-        spriteRendered.color            = color;
+        spriteRenderer.color            = color;
         gameObject.layer                = LayerMask.NameToLayer("Dead");
 
         if (m_photonView.IsMine)

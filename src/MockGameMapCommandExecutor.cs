@@ -29,7 +29,7 @@ public class MockGameMapCommandExecutor : IGameMapCommandExecutor
         obj.transform.position = pData.Position;
     }
 
-    public void Init(GameObject p)
+    public void Init(GameObject pParent)
     {
     }
 }

@@ -89,11 +89,11 @@ public class PlayerMissionInteractor : MonoBehaviour
         }
     }
 
-    private void ShowUI(MissionObject pItemObject)
+    private void ShowUI(MissionObject pMission)
     {
         var displayer = ServiceProvider.Global.GetService<IMissionDisplay>();
         displayer.Show();
-        displayer.Bind(pItemObject);
+        displayer.Bind(pMission);
     }
 
     private void HideUI()

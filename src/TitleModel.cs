@@ -50,12 +50,12 @@ public class TitleModel : ITitleModel,
         Application.Quit();
     }
 
-    public bool JoinRoom(string pMessage)
+    public bool JoinRoom(string pRoomName)
     {
         EnsureController();
         // Room codes are compared in upper case, so input in either case joins the same room.
-        pMessage = pMessage.ToUpper();
-        var isJoined = m_controller.JoinRoom(pMessage);
+        pRoomName = pRoomName.ToUpper();
+        var isJoined = m_controller.JoinRoom(pRoomName);
         if(isJoined)
         {
             // BGM stops only when the join call succeeds.

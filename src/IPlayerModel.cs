@@ -17,5 +17,5 @@ public interface IPlayerModel
 	void TakeDamage(int pDamage);
 	void AddHunger(float pValue);
 	void AddHungerDays();
-    void ResetHungerDate();
+    void ResetHungerDays();
 }

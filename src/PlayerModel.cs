@@ -123,7 +123,7 @@ public class PlayerModel : MonoBehaviour, IPlayerModel
         m_view.RPC("RPCSyncHungerDays", RpcTarget.OthersBuffered, CurrentHungerDays);
     }
 
-    public void ResetHungerDate()
+    public void ResetHungerDays()
     {
         CurrentHungerDays = 0;
 

@@ -202,7 +202,7 @@ public class PhotonController : MonoBehaviourPunCallbacks
         m_gameController.OnCreateRoom(m_difficultyInput);
 
         PhotonHashtable customProperty = PhotonNetwork.CurrentRoom.CustomProperties;
-        customProperty["PlayerID"] = 0;
+        customProperty[PlayerID] = 0;
         PhotonNetwork.CurrentRoom.SetCustomProperties(customProperty);
     }
 

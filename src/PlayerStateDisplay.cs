@@ -27,8 +27,7 @@ public class PlayerStateDisplay : MonoBehaviour
         {
             // A MaxHealth of zero or less is treated as 1, which avoids dividing by zero.
             // fillAmount clamps to 0..1.
-            var h = (float)pState.Health / (float)(pState.MaxHealth <= 0 ? 1 : pState.MaxHealth);
-            m_healthFillImage.fillAmount = h;
+            m_healthFillImage.fillAmount = (float)pState.Health / (pState.MaxHealth <= 0 ? 1 : pState.MaxHealth);
         }
         if (m_healthFillText)
         {

@@ -15,7 +15,7 @@ public struct MissionData
     public bool IsRewardGun { get; }
     public string Owner { get; }
 
-    public MissionData(int pID, int pTitleID, int pMobileTitleID, int pInfoID, int pMobileInfoID, int pReward, int pQuestPoint, int pSpawnID, int pSpawnPoint, bool pIsRewardGun, string pMissionOwner)
+    public MissionData(int pID, int pTitleID, int pMobileTitleID, int pInfoID, int pMobileInfoID, int pReward, int pMissionPoint, int pSpawnID, int pSpawnPoint, bool pIsRewardGun, string pMissionOwner)
     {
         ID = pID;
         TitleID = pTitleID;
@@ -23,7 +23,7 @@ public struct MissionData
         InfoID = pInfoID;
         MobileInfoID = pMobileInfoID;
         Reward = pReward;
-        MissionPoint = pQuestPoint;
+        MissionPoint = pMissionPoint;
         SpawnID = pSpawnID;
         SpawnPoint = pSpawnPoint;
         IsRewardGun = pIsRewardGun;

@@ -32,7 +32,7 @@ public class LockToken
 /// Holds gravity scale overrides as a list sorted in ascending order. When the last token is
 /// removed, the initial scale comes back.
 /// </summary>
-public class TokenizedRigidobdy2D : MonoBehaviour
+public class TokenizedRigidbody2D : MonoBehaviour
 {
     [SerializeField]
     private float m_initialGravityScale;

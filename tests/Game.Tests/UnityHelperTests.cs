@@ -211,7 +211,7 @@ public class UnityHelperTests
     {
         var gameObject = Kit.Inactive("body");
         var rigidbody = gameObject.AddComponent<Rigidbody2D>();
-        var body = gameObject.AddComponent<TokenizedRigidobdy2D>().Set("m_initialGravityScale", 2f);
+        var body = gameObject.AddComponent<TokenizedRigidbody2D>().Set("m_initialGravityScale", 2f);
         gameObject.SetActive(true);
         Assert.Equal(2f, rigidbody.gravityScale);
 
@@ -237,7 +237,7 @@ public class UnityHelperTests
         // A token added from another script's Awake, before this one's, holds through it.
         var early = Kit.Inactive("early");
         var earlyRigidbody = early.AddComponent<Rigidbody2D>();
-        early.AddComponent<TokenizedRigidobdy2D>().Set("m_initialGravityScale", 2f).AddToken(high);
+        early.AddComponent<TokenizedRigidbody2D>().Set("m_initialGravityScale", 2f).AddToken(high);
         early.SetActive(true);
         Assert.Equal(3f, earlyRigidbody.gravityScale);
     }

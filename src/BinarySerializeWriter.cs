@@ -6,7 +6,7 @@ using System.Text;
 /// Writes what BinarySerializeReader reads: ints and floats in the host's byte order, and strings
 /// as their UTF-8 byte count followed by the bytes.
 /// </summary>
-public class BinarySerializeWriter : ISerializeWritter
+public class BinarySerializeWriter : ISerializeWriter
 {
     private List<byte> m_buffer = new List<byte>();
 

@@ -46,7 +46,7 @@ public class DefaultQuestStateController : IQuestStateController
     /// For each quest the ID comes before its data, because Deserialize needs the ID to pick the
     /// factory product.
     /// </summary>
-    public void Serialize(ISerializeWritter pWritter)
+    public void Serialize(ISerializeWriter pWritter)
     {
         var count = m_quests.Count;
         pWritter.WriteInt(count);

@@ -9,7 +9,7 @@ public interface IQuestStateController
     void RemoveQuest(IQuest pQuest);
 
 
-    void Serialize(ISerializeWritter pWritter);
+    void Serialize(ISerializeWriter pWritter);
     /// <summary>
     /// Needs the factory to recreate quests from stored IDs.
     /// </summary>

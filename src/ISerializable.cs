@@ -3,11 +3,11 @@ public interface ISerializable
     /// <summary>
     /// Read order must match write order, because the reader is sequential with no field tags.
     /// </summary>
-    void Serialize(ISerializeWritter pWritter);
+    void Serialize(ISerializeWriter pWriter);
     void Deserialize(ISerializeReader pReader);
 }
 
-public interface ISerializeWritter
+public interface ISerializeWriter
 {
     void WriteInt(int pValue);
     void WriteString(string pValue);

@@ -75,7 +75,7 @@ public class QuestController : ISerializable
         }
     }
 
-    public void Serialize(ISerializeWritter pWritter)
+    public void Serialize(ISerializeWriter pWritter)
     {
         m_state.Serialize(pWritter);
     }

@@ -47,7 +47,7 @@ public class SequentialConditionQuest : IQuest, ISerializable
         return true;
     }
 
-    public void Serialize(ISerializeWritter pWritter)
+    public void Serialize(ISerializeWriter pWritter)
     {
         pWritter.WriteInt(m_currentListeningQuestIndex);
         foreach (var condition in m_questConditions)

@@ -4,13 +4,13 @@ using Object = UnityEngine.Object;
 
 public class DefaultInstantiator : IInstantiator
 {
-    public GameObject Instantiate(GameObject pGameObject, Vector3 pPositon, Transform pParent)
+    public GameObject Instantiate(GameObject pGameObject, Vector3 pPosition, Transform pParent)
     {
-        // When a parent is given, pPositon is ignored and the prefab keeps its local transform.
+        // When a parent is given, pPosition is ignored and the prefab keeps its local transform.
         if (pParent != null)
         {
             return Object.Instantiate(pGameObject, pParent);
         }
-        return Object.Instantiate(pGameObject, pPositon, Quaternion.identity);
+        return Object.Instantiate(pGameObject, pPosition, Quaternion.identity);
     }
 }

@@ -9,5 +9,5 @@ public interface IInstantiator
     /// Placement in world space uses the position, with the new object placed under the given
     /// parent.
     /// </summary>
-    GameObject Instantiate(GameObject pGameObject, Vector3 pPositon, Transform pParent);
+    GameObject Instantiate(GameObject pGameObject, Vector3 pPosition, Transform pParent);
 }

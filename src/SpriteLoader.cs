@@ -9,7 +9,7 @@ public class SpriteLoader
     /// Returns null when the file is missing. The pivot is the centre, and pixels per unit sets the
     /// world size, for example 200 px at 100 gives 2 units.
     /// </summary>
-    public static Sprite LoadSprite(string pFilePath, float pPiexelsPerUnit = 100)
+    public static Sprite LoadSprite(string pFilePath, float pPixelsPerUnit = 100)
     {
         if (!File.Exists(pFilePath))
         {
@@ -19,7 +19,7 @@ public class SpriteLoader
         // Reached only after the existence check, so the texture is not null here.
         Texture2D spriteTexture = LoadTexture(pFilePath);
 
-        Sprite newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0.5f, 0.5f), pPiexelsPerUnit);
+        Sprite newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0.5f, 0.5f), pPixelsPerUnit);
 
         return newSprite;
     }

@@ -40,7 +40,7 @@ public static class UIExtensions
         canvasGroup.blocksRaycasts = false;
     }
     
-    public static bool isActive(this CanvasGroup canvasGroup)
+    public static bool IsActive(this CanvasGroup canvasGroup)
     {
         // The comparison is exact, so any alpha other than exactly 1, such as 0.99, reads as
         // inactive.

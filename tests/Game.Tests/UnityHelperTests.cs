@@ -161,11 +161,11 @@ public class UnityHelperTests
     {
         var group = new GameObject("group").AddComponent<CanvasGroup>();
         group.Hide();
-        Assert.Equal((0f, false, false, false), (group.alpha, group.interactable, group.blocksRaycasts, group.isActive()));
+        Assert.Equal((0f, false, false, false), (group.alpha, group.interactable, group.blocksRaycasts, group.IsActive()));
         group.Show();
-        Assert.Equal((1f, true, true, true), (group.alpha, group.interactable, group.blocksRaycasts, group.isActive()));
+        Assert.Equal((1f, true, true, true), (group.alpha, group.interactable, group.blocksRaycasts, group.IsActive()));
         group.alpha = 0.99f;
-        Assert.False(group.isActive());
+        Assert.False(group.IsActive());
 
         var image = new GameObject("image").AddComponent<Image>();
         image.sprite = Resources.Load<Sprite>("Sprites/Blank");

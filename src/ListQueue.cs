@@ -74,7 +74,6 @@ public class ListQueue<T> : List<T>
 
     public T Peek()
     {
-        var item = this[0];
-        return item;
+        return this[0];
     }
 }

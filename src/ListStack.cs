@@ -77,7 +77,6 @@ public class ListStack<T> : List<T>
     {
         // Peek also throws ArgumentOutOfRangeException when the stack is empty.
         var index = Count - 1;
-        var item = this[index];
-        return item;
+        return this[index];
     }
 }

@@ -19,9 +19,7 @@ public class SpriteLoader
         // Reached only after the existence check, so the texture is not null here.
         Texture2D spriteTexture = LoadTexture(pFilePath);
 
-        Sprite newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0.5f, 0.5f), pPixelsPerUnit);
-
-        return newSprite;
+        return Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0.5f, 0.5f), pPixelsPerUnit);
     }
 
     public static Texture2D LoadTexture(string pFilePath)
@@ -31,8 +29,7 @@ public class SpriteLoader
             return null;
         }
 
-        byte[] fileData;
-        fileData = File.ReadAllBytes(pFilePath);
+        byte[] fileData = File.ReadAllBytes(pFilePath);
 
         // The 2x2 size is only a placeholder, because LoadImage resizes the texture to the decoded
         // image.
@@ -83,8 +80,7 @@ public class SpriteLoader
     /// </summary>
     public static Texture2D LoadTextureFromResources(string pFilePath)
     {
-        Texture2D spriteTexture = Resources.Load<Texture2D>(pFilePath);
-        return spriteTexture;
+        return Resources.Load<Texture2D>(pFilePath);
     }
 
     /// <summary>

@@ -46,16 +46,16 @@ public class DefaultQuestStateController : IQuestStateController
     /// For each quest the ID comes before its data, because Deserialize needs the ID to pick the
     /// factory product.
     /// </summary>
-    public void Serialize(ISerializeWriter pWritter)
+    public void Serialize(ISerializeWriter pWriter)
     {
         var count = m_quests.Count;
-        pWritter.WriteInt(count);
+        pWriter.WriteInt(count);
         foreach (var quest in m_quests)
         {
-            pWritter.WriteInt(quest.GetQuestData().ID);
-            quest.Serialize(pWritter);
+            pWriter.WriteInt(quest.GetQuestData().ID);
+            quest.Serialize(pWriter);
         }
-        pWritter.WriteInt(CHECK_NUM);
+        pWriter.WriteInt(CHECK_NUM);
     }
 
     public void Deserialize(ISerializeReader pReader, IQuestFactory pFactory)

@@ -9,7 +9,7 @@ public interface IQuestStateController
     void RemoveQuest(IQuest pQuest);
 
 
-    void Serialize(ISerializeWriter pWritter);
+    void Serialize(ISerializeWriter pWriter);
     /// <summary>
     /// Needs the factory to recreate quests from stored IDs.
     /// </summary>

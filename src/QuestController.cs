@@ -75,9 +75,9 @@ public class QuestController : ISerializable
         }
     }
 
-    public void Serialize(ISerializeWriter pWritter)
+    public void Serialize(ISerializeWriter pWriter)
     {
-        m_state.Serialize(pWritter);
+        m_state.Serialize(pWriter);
     }
 
     public void Deserialize(ISerializeReader pReader)

@@ -47,12 +47,12 @@ public class SequentialConditionQuest : IQuest, ISerializable
         return true;
     }
 
-    public void Serialize(ISerializeWriter pWritter)
+    public void Serialize(ISerializeWriter pWriter)
     {
-        pWritter.WriteInt(m_currentListeningQuestIndex);
+        pWriter.WriteInt(m_currentListeningQuestIndex);
         foreach (var condition in m_questConditions)
         {
-            condition.Serialize(pWritter);
+            condition.Serialize(pWriter);
         }
     }
 

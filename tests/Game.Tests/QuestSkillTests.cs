@@ -18,7 +18,7 @@ public class QuestSkillTests
         public QuestState GetQuestState() => new QuestState { StateText = Progress + " " + Note };
         public QuestUpdateEventType PollEvent() => Count > 0 ? Dequeue() : QuestUpdateEventType.None;
         public bool IsConditionCleared() => Progress > 0;
-        public void Serialize(ISerializeWriter pWritter) { pWritter.WriteInt(Progress); pWritter.WriteString(Note); }
+        public void Serialize(ISerializeWriter pWriter) { pWriter.WriteInt(Progress); pWriter.WriteString(Note); }
         public void Deserialize(ISerializeReader pReader) { Progress = pReader.ReadInt(); Note = pReader.ReadString(); }
     }
 

@@ -45,6 +45,6 @@ public class TabledItemFactory : IItemFactory
 
         PlayerStatDecorator statDecorator = new PlayerStatDecorator(type, row.Type_value);
         // The item is built through GetItem, so the same row lookup runs twice per call.
-        return new ItemDecorator(((IItemFactory)this).GetItem(pID), statDecorator);
+        return new ItemDecorator(GetItem(pID), statDecorator);
     }
 }

@@ -30,7 +30,7 @@ public class TabledMissionFactory : IMissionFactory
 
     public MissionModel LoadMissionModel(int pID)
     {
-        return new MissionModel(((IMissionFactory)this).LoadMissionData(pID));
+        return new MissionModel(LoadMissionData(pID));
     }
 
     public MissionData[] LoadDailyMission(int pDate)
@@ -57,15 +57,15 @@ public class TabledMissionFactory : IMissionFactory
         // Removing each pick keeps the same row from being chosen twice, though two rows with the
         // same Mission_ID can still both be chosen.
         List.RemoveAt(random);
-        MissionData m_1 = ((IMissionFactory)this).LoadMissionData(id);
+        MissionData m_1 = LoadMissionData(id);
         random = UnityEngine.Random.Range(0, List.Count);
         id = List[random].Mission_ID;
         List.RemoveAt(random);
-        MissionData m_2 = ((IMissionFactory)this).LoadMissionData(id);
+        MissionData m_2 = LoadMissionData(id);
         random = UnityEngine.Random.Range(0, List.Count);
         id = List[random].Mission_ID;
         List.RemoveAt(random);
-        MissionData m_3 = ((IMissionFactory)this).LoadMissionData(id);
+        MissionData m_3 = LoadMissionData(id);
         MissionData[] MissionStack = { m_1, m_2, m_3 };
 
         return MissionStack;

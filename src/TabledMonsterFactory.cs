@@ -23,7 +23,7 @@ public class TabledMonsterFactory : IMonsterFactory
         int index = UnityEngine.Random.Range(0, m_monsterSpawnTable.Count);
         var row = m_monsterSpawnTable.ElementAt(index);
         // Row IDs are strings here and must parse as int, or Parse throws.
-        return ((IMonsterFactory)this).LoadMonsterSpawnData(int.Parse(row.ID)); // data
+        return LoadMonsterSpawnData(int.Parse(row.ID)); // data
     }
 
     public MonsterSpawnData LoadMonsterSpawnData(int pID)

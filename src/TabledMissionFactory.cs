@@ -24,8 +24,7 @@ public class TabledMissionFactory : IMissionFactory
     {
         Mission_TableRow row = m_missionTable[pID.ToString()];
         // Only Reward_Type 2 sets the boolean flag.
-        MissionData data = new MissionData(pID, (int)row.Title, (int)row.Mobile_Title, (int)row.Text,(int)row.Mobile_Text, row.Reward_Value, (int)row.MissionPoint, (int)row.Monster_Spawn, row.SpawnPoint, row.Reward_Type == 2, row.Client);
-        return data;
+        return new MissionData(pID, (int)row.Title, (int)row.Mobile_Title, (int)row.Text,(int)row.Mobile_Text, row.Reward_Value, (int)row.MissionPoint, (int)row.Monster_Spawn, row.SpawnPoint, row.Reward_Type == 2, row.Client);
     }
 
     public MissionModel LoadMissionModel(int pID)

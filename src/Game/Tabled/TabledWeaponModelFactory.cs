@@ -30,10 +30,8 @@ namespace Game.Tabled
             // The weapon ID doubles as the clip ID.
             int clipID = pID;
             string name = row.Name;
-            int description = row.Explain;
 
-            var data = new WeaponData(name, clipID);
-            return data;
+            return new WeaponData(name, clipID);
         }
 
         public WeaponModel LoadModel(int pID)

@@ -35,8 +35,8 @@ public class TabledMissionFactory : IMissionFactory
     public MissionData[] LoadDailyMission(int pDate)
     {
         // Deferred query; Any() and the list copy below each run it again.
-        GenericCol::IEnumerable<Daily_PatternRow> Mission_ID_List = m_dailyPatternTable.Where(row => row.Day == pDate);
-        if (Mission_ID_List.Any() == false)
+        GenericCol::IEnumerable<Daily_PatternRow> dayPatterns = m_dailyPatternTable.Where(row => row.Day == pDate);
+        if (dayPatterns.Any() == false)
         {
             int maxDate = 0;
             foreach (var data in m_dailyPatternTable)
@@ -46,28 +46,26 @@ public class TabledMissionFactory : IMissionFactory
                     maxDate = data.Day;
                 }
             }
-            Mission_ID_List = m_dailyPatternTable.Where(row => row.Day == maxDate);
+            dayPatterns = m_dailyPatternTable.Where(row => row.Day == maxDate);
         }
-        GenericCol::List<Daily_PatternRow> List = new GenericCol::List<Daily_PatternRow>(Mission_ID_List);
+        GenericCol::List<Daily_PatternRow> candidates = new GenericCol::List<Daily_PatternRow>(dayPatterns);
         // Picks three different rows without replacement. This needs at least three rows for the
         // day, or indexing an empty list throws.
-        int random = UnityEngine.Random.Range(0, List.Count);
-        int id = List[random].Mission_ID;
+        int random = UnityEngine.Random.Range(0, candidates.Count);
+        int id = candidates[random].Mission_ID;
         // Removing each pick keeps the same row from being chosen twice, though two rows with the
         // same Mission_ID can still both be chosen.
-        List.RemoveAt(random);
-        MissionData m_1 = LoadMissionData(id);
-        random = UnityEngine.Random.Range(0, List.Count);
-        id = List[random].Mission_ID;
-        List.RemoveAt(random);
-        MissionData m_2 = LoadMissionData(id);
-        random = UnityEngine.Random.Range(0, List.Count);
-        id = List[random].Mission_ID;
-        List.RemoveAt(random);
-        MissionData m_3 = LoadMissionData(id);
-        MissionData[] MissionStack = { m_1, m_2, m_3 };
-
-        return MissionStack;
+        candidates.RemoveAt(random);
+        MissionData mission1 = LoadMissionData(id);
+        random = UnityEngine.Random.Range(0, candidates.Count);
+        id = candidates[random].Mission_ID;
+        candidates.RemoveAt(random);
+        MissionData mission2 = LoadMissionData(id);
+        random = UnityEngine.Random.Range(0, candidates.Count);
+        id = candidates[random].Mission_ID;
+        candidates.RemoveAt(random);
+        MissionData mission3 = LoadMissionData(id);
+        return new[] { mission1, mission2, mission3 };
     }
 
     public int GetDailySpawnerCount(int pDate, int pDifficulty)

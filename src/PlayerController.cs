@@ -75,7 +75,7 @@ public class PlayerController : MonoBehaviour
         if (!m_photonView.IsMine)
             return;
 
-        m_shooterController.BindModel(new DefaultshooterModel());
+        m_shooterController.BindModel(new DefaultShooterModel());
 
         var gameCamera                      = ServiceProvider.Global.GetService<IGameCamera>();
         gameCamera.SetFollow(transform);

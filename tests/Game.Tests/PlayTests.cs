@@ -60,7 +60,7 @@ public class PlayTests
         Assert.InRange(shooter.ShooterStateEmitter.LastValue.LeftBullet, 23, 25);
 
         shooter.BindModel(null);
-        shooter.BindModel(new DefaultshooterModel());
+        shooter.BindModel(new DefaultShooterModel());
         Assert.Equal((102, 0), (shooter.ShooterStateEmitter.LastValue.Data.ID, shooter.ShooterStateEmitter.LastValue.LeftBullet));
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Default firing logic: a fire interval, an ammo count spent per shot, timed reloads, and
 /// multi-bullet spread with critical hits.
 /// </summary>
-public class DefaultshooterModel : IPlayerShooterModel
+public class DefaultShooterModel : IPlayerShooterModel
 {
     private float m_elapsed;
     private bool m_isShooting;
@@ -30,7 +30,7 @@ public class DefaultshooterModel : IPlayerShooterModel
 
     private WeaponData m_currentWeaponData;
 
-    public DefaultshooterModel()
+    public DefaultShooterModel()
     {
         m_reloadStateEmitter = new Emitter<ReloadState>(new ReloadState(0, 0, false));
         m_stateEmitter = new Emitter<ShooterState>(new ShooterState(new WeaponData("", -1), 0, 0, false));

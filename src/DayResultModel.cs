@@ -14,12 +14,12 @@ public struct DayResultModel
     public int Account { get; set; }
     public IEnumerable<Transaction> Transactions { get; set; }
 
-    public DayResultModel(int pDate, int pDayInitialAccount, int pAccount, IEnumerable<Transaction> pTrasnactions)
+    public DayResultModel(int pDate, int pDayInitialAccount, int pAccount, IEnumerable<Transaction> pTransactions)
     {
         Date = pDate;
         DayInitialAccount = pDayInitialAccount;
         Account = pAccount;
-        Transactions = pTrasnactions;
+        Transactions = pTransactions;
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ public class DayResultPresenter : MonoBehaviour, IDayResultPresenter
 
         m_view.BindDate(pModel.Date);
         m_view.BindAccount(pModel.DayInitialAccount);
-        m_view.BindTrasnactions(pModel.DayInitialAccount, pModel.Transactions);
+        m_view.BindTransactions(pModel.DayInitialAccount, pModel.Transactions);
     }
 
     /// <summary>

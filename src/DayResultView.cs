@@ -36,7 +36,7 @@ public class DayResultView : MonoBehaviour, IDayResultView
     /// Hides every row first, so rows left from an earlier day don't stay visible when this day has
     /// fewer transactions.
     /// </summary>
-    public void BindTrasnactions(int pAccount, IEnumerable<Transaction> pTransactions)
+    public void BindTransactions(int pAccount, IEnumerable<Transaction> pTransactions)
     {
         foreach(var displayer in m_transactionDisplays)
         {

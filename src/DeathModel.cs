@@ -20,7 +20,7 @@ public class DeathModel : MonoBehaviour, IDeathModel
 
     public int GetIncomes()
     {
-        var incomes = UnitySingletonHelper<GameStateController>.GetOrFind().PositivesTransactions;
+        var incomes = UnitySingletonHelper<GameStateController>.GetOrFind().PositiveTransactions;
         int result = 0;
         // Sums every recorded income amount; an empty list gives 0. The total is an int and is not
         // checked for overflow.

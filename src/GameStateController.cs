@@ -65,7 +65,7 @@ public class GameStateController : MonoBehaviour
 
     public GameState State => m_state;
     public int Difficulty => m_difficulty;
-    public IEnumerable<Transaction> PositivesTransactions => m_positiveTransactions;
+    public IEnumerable<Transaction> PositiveTransactions => m_positiveTransactions;
     public IEnumerable<Transaction> NegativeTransactions => m_negativeTransactions;
 
     public IEmittable<GameTimeState> TimeEmitter => m_gameTimeEmitter;

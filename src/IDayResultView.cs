@@ -8,6 +8,6 @@ public interface IDayResultView
 	void Show();
 	void Hide();
 	void BindAccount(int pAccount);
-	void BindTrasnactions(int pAccount, IEnumerable<Transaction> pTransactions);
+	void BindTransactions(int pAccount, IEnumerable<Transaction> pTransactions);
 	void BindDate(int pDate);
 }

@@ -57,7 +57,7 @@ public class MissionTests
         var ui = GameRun.Run("key E", "ui");
         Assert.Equal(MissionStateType.Cleared, mission.State);
         Assert.Equal(50, GameRun.State.MoneyEmitter.LastValue);
-        Assert.Equal(150, Assert.Single(GameRun.State.PositivesTransactions).Amount);
+        Assert.Equal(150, Assert.Single(GameRun.State.PositiveTransactions).Amount);
         Assert.DoesNotContain("GameHud(Clone)/Missions/Mission1/Info", ui);
     }
 
@@ -70,7 +70,7 @@ public class MissionTests
         GameRun.Run("key E", "wait 0.5");
         var gun = Assert.Single(Object.FindObjectsOfType<ItemObject>(), i => i.Data.ID == 102 && Vector3.Distance(i.transform.position, mission.transform.position) < 3);
         Assert.Equal(mission.transform.position.y - 2, gun.transform.position.y, 2);
-        Assert.Empty(GameRun.State.PositivesTransactions);
+        Assert.Empty(GameRun.State.PositiveTransactions);
     }
 
     [Fact]

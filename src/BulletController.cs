@@ -6,29 +6,29 @@ public class BulletController : MonoBehaviour
 {
     private PhotonView m_photonView;
     private Dictionary<int, Dictionary<int, GameObject>> m_bulletDictionaryByUserID;
-    private Projectile m_bulletGameObject;
+    private Projectile m_bulletPrefab;
 
     private void Awake()
     {
         m_photonView = GetComponent<PhotonView>();
         m_bulletDictionaryByUserID      = new Dictionary<int, Dictionary<int, GameObject>>();
-        m_bulletGameObject              = Resources.Load<Projectile>(PrefabPath.PlayerBullet);
+        m_bulletPrefab                  = Resources.Load<Projectile>(PrefabPath.PlayerBullet);
     }
 
     public Projectile SpawnBullet(int pID, Vector2 pPosition, Vector2 pVelocity)
     {
-        var actureNum = PhotonNetwork.LocalPlayer.ActorNumber;
-        m_photonView.RPC(nameof(RPCSpawnBullet), RpcTarget.Others, actureNum, pID, pPosition, pVelocity);
+        var actorNumber = PhotonNetwork.LocalPlayer.ActorNumber;
+        m_photonView.RPC(nameof(RPCSpawnBullet), RpcTarget.Others, actorNumber, pID, pPosition, pVelocity);
 
-        return RPCSpawnBullet(actureNum, pID, pPosition, pVelocity);
+        return RPCSpawnBullet(actorNumber, pID, pPosition, pVelocity);
     }
 
     public void KillBullet(int pID)
     {
-        var actureNum = PhotonNetwork.LocalPlayer.ActorNumber;
-        m_photonView.RPC(nameof(RPCDestroyBullet), RpcTarget.Others, actureNum, pID);
+        var actorNumber = PhotonNetwork.LocalPlayer.ActorNumber;
+        m_photonView.RPC(nameof(RPCDestroyBullet), RpcTarget.Others, actorNumber, pID);
 
-        RPCDestroyBullet(actureNum, pID);
+        RPCDestroyBullet(actorNumber, pID);
     }
 
     public void RemovePlayer(int pId)
@@ -57,7 +57,7 @@ public class BulletController : MonoBehaviour
             m_bulletDictionaryByUserID[pOwner] = dict;
         }
 
-        var bullet          = Instantiate(m_bulletGameObject);
+        var bullet          = Instantiate(m_bulletPrefab);
         bullet.transform.position           = pPosition;
         bullet.Bind(pVelocity.normalized, pVelocity.magnitude, null);
         bullet.transform.LookAt2D(pPosition + pVelocity);

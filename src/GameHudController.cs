@@ -9,26 +9,26 @@ public class GameHudController : MonoBehaviour, IGameHudController, IDisposable
 {
     private IGameHudModel m_model;
     private IGameHudView m_view;
-    private List<IDisposable> m_subscribtions;
+    private List<IDisposable> m_subscriptions;
     private void Awake()
     {
         m_view = GetComponent<IGameHudView>();
-        m_subscribtions = new List<IDisposable>();
+        m_subscriptions = new List<IDisposable>();
     }
 
     public void Init(IGameHudModel pModel)
     {
         m_model = pModel;
         // Clearing without disposing means a second Init leaves the earlier subscriptions active.
-        m_subscribtions.Clear();
-        m_subscribtions.Add(m_model.PlayerStateEmitter.Subscribe(m_view.PlayerStateReceiver));
-        m_subscribtions.Add(m_model.OtherPlayersStateEmitter.Subscribe(m_view.OtherPlayersStateReceiver));
-        m_subscribtions.Add(m_model.TimeEmitter.Subscribe(m_view.TimeReceiver));
-        m_subscribtions.Add(m_model.MoneyEmitter.Subscribe(m_view.MoneyReceiver));
-        m_subscribtions.Add(m_model.ReloadStateEmitter.Subscribe(m_view.ReloadStateReceiver));
-        m_subscribtions.Add(m_model.ShooterStateEmitter.Subscribe(m_view.ShooterStateReceiver));
-        m_subscribtions.Add(m_model.ItemDataEmitter.Subscribe(m_view.ItemDataReceiver));
-        m_subscribtions.Add(m_model.MissionModelEmitter.Subscribe(m_view.MissionModelReceiver));
+        m_subscriptions.Clear();
+        m_subscriptions.Add(m_model.PlayerStateEmitter.Subscribe(m_view.PlayerStateReceiver));
+        m_subscriptions.Add(m_model.OtherPlayersStateEmitter.Subscribe(m_view.OtherPlayersStateReceiver));
+        m_subscriptions.Add(m_model.TimeEmitter.Subscribe(m_view.TimeReceiver));
+        m_subscriptions.Add(m_model.MoneyEmitter.Subscribe(m_view.MoneyReceiver));
+        m_subscriptions.Add(m_model.ReloadStateEmitter.Subscribe(m_view.ReloadStateReceiver));
+        m_subscriptions.Add(m_model.ShooterStateEmitter.Subscribe(m_view.ShooterStateReceiver));
+        m_subscriptions.Add(m_model.ItemDataEmitter.Subscribe(m_view.ItemDataReceiver));
+        m_subscriptions.Add(m_model.MissionModelEmitter.Subscribe(m_view.MissionModelReceiver));
 
 
         // The room code is shown once; it is not an emitted stream.
@@ -41,11 +41,11 @@ public class GameHudController : MonoBehaviour, IGameHudController, IDisposable
     /// </summary>
     public void Dispose()
     {
-        foreach (var sub in m_subscribtions)
+        foreach (var sub in m_subscriptions)
         {
             sub.Dispose();
         }
-        m_subscribtions.Clear();
+        m_subscriptions.Clear();
 
         m_model.Dispose();
 

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class GameHudModel : IGameHudModel, IDisposable
 {
     private MessageRepeater<PlayerState> m_playerStateRepeater;
-    private MessageRepeater<IEnumerable<PlayerState>> m_otherPlayerStateEmitter;
+    private MessageRepeater<IEnumerable<PlayerState>> m_otherPlayerStateRepeater;
     private Emitter<string> m_timeEmitter;
     private Emitter<string> m_moneyEmitter;
     private MessageRepeater<ReloadState> m_reloadStateRepeater;
@@ -19,14 +19,14 @@ public class GameHudModel : IGameHudModel, IDisposable
     private Receiver<GameTimeState> m_gameTimeStateReceiver;
     private Receiver<int> m_moneyReceiver;
 
-    private string m_roomcode;
-    private List<IDisposable> m_subScribtions;
+    private string m_roomCode;
+    private List<IDisposable> m_subscriptions;
 
     public IEmittable<PlayerState> PlayerStateEmitter => m_playerStateRepeater;
-    public IEmittable<IEnumerable<PlayerState>> OtherPlayersStateEmitter => m_otherPlayerStateEmitter;
+    public IEmittable<IEnumerable<PlayerState>> OtherPlayersStateEmitter => m_otherPlayerStateRepeater;
     public IEmittable<string> TimeEmitter => m_timeEmitter;
     public IEmittable<string> MoneyEmitter => m_moneyEmitter;
-    public string RoomCode => m_roomcode;
+    public string RoomCode => m_roomCode;
 
     public IEmittable<ReloadState> ReloadStateEmitter => m_reloadStateRepeater;
     public IEmittable<ShooterState> ShooterStateEmitter => m_shooterStateRepeater;
@@ -43,10 +43,10 @@ public class GameHudModel : IGameHudModel, IDisposable
         // Each repeater starts with a value. Streams started with null can hand null to
         // subscribers until the first real value arrives.
         m_playerStateRepeater = new MessageRepeater<PlayerState>(new PlayerState());
-        m_otherPlayerStateEmitter = new MessageRepeater<IEnumerable<PlayerState>>(null);
+        m_otherPlayerStateRepeater = new MessageRepeater<IEnumerable<PlayerState>>(null);
         m_timeEmitter = new Emitter<string>("");
         m_moneyEmitter = new Emitter<string>("");
-        m_roomcode = pRoomCode;
+        m_roomCode = pRoomCode;
         m_reloadStateRepeater = new MessageRepeater<ReloadState>(new ReloadState(0f, 0f, false));
         // The empty weapon name and -1 stand for "no weapon yet"; the reload state starts with
         // zero times and the flag false.
@@ -56,32 +56,32 @@ public class GameHudModel : IGameHudModel, IDisposable
 
         // Time and money pass through receivers, not repeaters, so they can be turned into strings
         // before they are emitted.
-        m_gameTimeStateReceiver = new Receiver<GameTimeState>(OnGameTimeReceieve);
-        m_moneyReceiver = new Receiver<int>(OnMoneyReceieve);
+        m_gameTimeStateReceiver = new Receiver<GameTimeState>(OnGameTimeReceive);
+        m_moneyReceiver = new Receiver<int>(OnMoneyReceive);
 
-        m_subScribtions = new List<IDisposable>();
+        m_subscriptions = new List<IDisposable>();
 
         
         // The repeaters must exist before these subscriptions, because the sources may push a
         // value into them as soon as they subscribe.
-        m_subScribtions.Add(pShooter.ShooterStateEmitter.Subscribe(m_shooterStateRepeater));
-        m_subScribtions.Add(pShooter.ReloadStateEmitter.Subscribe(m_reloadStateRepeater));
-        m_subScribtions.Add(pStateController.TimeEmitter.Subscribe(m_gameTimeStateReceiver));
-        m_subScribtions.Add(pStateController.MoneyEmitter.Subscribe(m_moneyReceiver));
-        m_subScribtions.Add(pPlayerModel.StateEmitter.Subscribe(m_playerStateRepeater));
-        m_subScribtions.Add(pGameController.PlayerStateEmitter.Subscribe(m_otherPlayerStateEmitter));
-        m_subScribtions.Add(pPlayerItemController.ItemDataEmitter.Subscribe(m_itemDataRepeater));
-        m_subScribtions.Add(pStateController.MissionModelsEmitter.Subscribe(m_missionModelRepeater)); 
+        m_subscriptions.Add(pShooter.ShooterStateEmitter.Subscribe(m_shooterStateRepeater));
+        m_subscriptions.Add(pShooter.ReloadStateEmitter.Subscribe(m_reloadStateRepeater));
+        m_subscriptions.Add(pStateController.TimeEmitter.Subscribe(m_gameTimeStateReceiver));
+        m_subscriptions.Add(pStateController.MoneyEmitter.Subscribe(m_moneyReceiver));
+        m_subscriptions.Add(pPlayerModel.StateEmitter.Subscribe(m_playerStateRepeater));
+        m_subscriptions.Add(pGameController.PlayerStateEmitter.Subscribe(m_otherPlayerStateRepeater));
+        m_subscriptions.Add(pPlayerItemController.ItemDataEmitter.Subscribe(m_itemDataRepeater));
+        m_subscriptions.Add(pStateController.MissionModelsEmitter.Subscribe(m_missionModelRepeater)); 
     }
 
 
-    private void OnGameTimeReceieve(GameTimeState pState)
+    private void OnGameTimeReceive(GameTimeState pState)
     {
         string timeString = pState.ToString();
         m_timeEmitter.SetValue(timeString);
     }
 
-    private void OnMoneyReceieve(int pMoney)
+    private void OnMoneyReceive(int pMoney)
     {
         // "C0" formats money with the current culture's currency symbol and no decimals, so the
         // text depends on the device locale.
@@ -94,11 +94,11 @@ public class GameHudModel : IGameHudModel, IDisposable
     /// </summary>
     public void Dispose()
     {
-        foreach(var sub in m_subScribtions)
+        foreach(var sub in m_subscriptions)
         {
             sub.Dispose();
         }
 
-        m_subScribtions.Clear();
+        m_subscriptions.Clear();
     }
  } 

@@ -52,7 +52,7 @@ public class GameHudView : MonoBehaviour, IGameHudView
         m_canvasGroup           = GetComponent<CanvasGroup>();
         m_playerStateReceiver   = new Receiver<PlayerState>(PlayerStateReceived);
         m_otherPlayerStateReceiver = new Receiver<IEnumerable<PlayerState>>(OnOtherPlayerStateReceived);
-        m_timeReceiver          = new Receiver<string>(OnTimeReceieve );
+        m_timeReceiver          = new Receiver<string>(OnTimeReceive );
         m_moneyReceiver         = new Receiver<string>(OnMoneyReceive );
         m_reloadStateReceiver   = new Receiver<ReloadState>(OnReloadStateReceive );
         m_shooterStateReceiver  = new Receiver<ShooterState>(OnShooterStateReceive );
@@ -108,7 +108,7 @@ public class GameHudView : MonoBehaviour, IGameHudView
         }
     }
 
-    private void OnTimeReceieve(string pTime)
+    private void OnTimeReceive(string pTime)
     {
         // Expects "date-time"; a string without '-' leaves no second part and indexing it throws.
         var datas = pTime.Split('-');

@@ -49,7 +49,7 @@ public class GameStateController : MonoBehaviour
 
     List<MissionModel> m_missionModels;
     List<MissionObject> m_missionObjects;
-    Dictionary<int, System.IDisposable> m_missionSubscribtion;
+    Dictionary<int, System.IDisposable> m_missionSubscriptions;
     Receiver<MissionStateData> m_missionStateReceiver;
     Emitter<GameTimeState> m_gameTimeEmitter;
     Emitter<int> m_moneyEmitter;
@@ -77,7 +77,7 @@ public class GameStateController : MonoBehaviour
         m_view = GetComponent<PhotonView>();
         m_state = GameState.Ready;
         m_missionStateReceiver = new Receiver<MissionStateData>(OnMissionReceive);
-        m_missionSubscribtion = new Dictionary<int, System.IDisposable>();
+        m_missionSubscriptions = new Dictionary<int, System.IDisposable>();
         m_missionModels = new List<MissionModel>();
         m_missionObjects = new List<MissionObject>();
         m_todayTransactions = new List<Transaction>();
@@ -444,8 +444,8 @@ public class GameStateController : MonoBehaviour
         MissionModel model = ServiceProvider.Global.GetService<IMissionFactory>().LoadMissionModel(pID);
         m_missionModels.Add(model);
         m_missionModelsEmitter.SetValue(m_missionModels);
-        System.IDisposable subscribtion = model.StateEmitter.Subscribe(m_missionStateReceiver);
-        m_missionSubscribtion[pID] = subscribtion;
+        System.IDisposable subscription = model.StateEmitter.Subscribe(m_missionStateReceiver);
+        m_missionSubscriptions[pID] = subscription;
         model.Init();
 
         SoundSystem.Mission_Deposit.PlayLocal();
@@ -463,8 +463,8 @@ public class GameStateController : MonoBehaviour
         m_missionModels.RemoveAll(model => model.Data.ID == pID);
         // Safe to index because every model added in RPCAddModel stored its subscription under the
         // same ID.
-        m_missionSubscribtion[pID].Dispose();
-        m_missionSubscribtion.Remove(pID);
+        m_missionSubscriptions[pID].Dispose();
+        m_missionSubscriptions.Remove(pID);
         m_missionModelsEmitter.SetValue(m_missionModels);
     }
 

@@ -5,8 +5,8 @@ public class DeathPopupModel
     private static void ToTitle()
     {
         // Resolves the death presenter and expects its IDeathModel on the same GameObject.
-        var deathModel = DependencyInjection.ServiceProvider.Global.GetService<IDeathPresenter>() as MonoBehaviour;
-        deathModel.GetComponent<IDeathModel>().OnExit();
+        var deathPresenter = DependencyInjection.ServiceProvider.Global.GetService<IDeathPresenter>() as MonoBehaviour;
+        deathPresenter.GetComponent<IDeathModel>().OnExit();
     }
 
     public static PopupModel Create()

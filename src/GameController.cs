@@ -77,7 +77,7 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
 
 
-        GameStageTagObject baseS = FindObjectOfType<GameStageObject>().GetTagObject(GameStageTag.TeamBase);
+        GameStageTagObject teamBase = FindObjectOfType<GameStageObject>().GetTagObject(GameStageTag.TeamBase);
 
         int chIndex = PlayerPrefs.GetInt("ch");
         // A stored value of 0 (also what GetInt returns when the key is unset) falls back to
@@ -85,7 +85,7 @@ public class GameController : MonoBehaviour
         if(chIndex == 0) { chIndex = 1; }
 
         // The prefab name is built from the index, so a prefab named Player_<index> must exist.
-        GameObject go = PhotonNetwork.Instantiate($"Player_{chIndex}", baseS.transform.position, Quaternion.identity);
+        GameObject go = PhotonNetwork.Instantiate($"Player_{chIndex}", teamBase.transform.position, Quaternion.identity);
         PlayerShooterController shooterController = go.GetComponent<PlayerShooterController>();
         IPlayerModel model = go.GetComponent<IPlayerModel>();
         PlayerController controller = go.GetComponent<PlayerController>();

@@ -77,10 +77,10 @@ public class GameHudView : MonoBehaviour, IGameHudView
     /// Fills mission slots in order and hides the rest; more missions than slots would index past
     /// the array.
     /// </summary>
-    private void OnMissionModelReceive(IEnumerable<MissionModel> pMissionModelReceive)
+    private void OnMissionModelReceive(IEnumerable<MissionModel> pMissionModels)
     {
         var iter = 0;
-        foreach(var model in pMissionModelReceive)
+        foreach(var model in pMissionModels)
         {
             m_missionStateDisplayArray[iter].Show();
             m_missionStateDisplayArray[iter].Bind(model);

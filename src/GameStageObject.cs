@@ -27,7 +27,7 @@ public class GameStageObject : MonoBehaviour
     {
         // ShadowCaster2D has no public setter for its shape, so the private fields are set through
         // reflection.
-        FieldInfo fieldInfo = typeof(ShadowCaster2D).
+        FieldInfo shapePathField = typeof(ShadowCaster2D).
             GetField("m_ShapePath", BindingFlags.Instance | BindingFlags.NonPublic);
         FieldInfo shapeHashField = typeof(ShadowCaster2D).
             GetField("m_ShapePathHash", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -40,23 +40,23 @@ public class GameStageObject : MonoBehaviour
                 continue;
             }
 
-            ShadowCaster2D scaster = collider.gameObject.AddComponent<ShadowCaster2D>();
-            scaster.castsShadows = true;
+            ShadowCaster2D shadowCaster = collider.gameObject.AddComponent<ShadowCaster2D>();
+            shadowCaster.castsShadows = true;
 
             // The as cast gives null for anything that is not a BoxCollider2D, so every collider
             // named "collider" has to be a box.
             BoxCollider2D boxCollider2d = collider as BoxCollider2D;
 
-            Vector2 ls = boxCollider2d.offset + new Vector2(-boxCollider2d.size.x / 2, boxCollider2d.size.y / 2);
-            Vector2 rs = boxCollider2d.offset + new Vector2(boxCollider2d.size.x / 2, boxCollider2d.size.y / 2);
-            Vector2 lu = boxCollider2d.offset + new Vector2(-boxCollider2d.size.x / 2, -boxCollider2d.size.y / 2);
-            Vector2 ru = boxCollider2d.offset + new Vector2(boxCollider2d.size.x / 2, -boxCollider2d.size.y / 2);
+            Vector2 topLeft = boxCollider2d.offset + new Vector2(-boxCollider2d.size.x / 2, boxCollider2d.size.y / 2);
+            Vector2 topRight = boxCollider2d.offset + new Vector2(boxCollider2d.size.x / 2, boxCollider2d.size.y / 2);
+            Vector2 bottomLeft = boxCollider2d.offset + new Vector2(-boxCollider2d.size.x / 2, -boxCollider2d.size.y / 2);
+            Vector2 bottomRight = boxCollider2d.offset + new Vector2(boxCollider2d.size.x / 2, -boxCollider2d.size.y / 2);
 
             // The corners are in collider-local space, ordered top-left, bottom-left,
             // bottom-right, top-right.
-            fieldInfo.SetValue(scaster, new Vector3[] { ls, lu, ru, rs });
+            shapePathField.SetValue(shadowCaster, new Vector3[] { topLeft, bottomLeft, bottomRight, topRight });
             // A new random hash makes the caster treat its shape as changed and rebuild it.
-            shapeHashField.SetValue(scaster, Random.Range(int.MinValue, int.MaxValue));
+            shapeHashField.SetValue(shadowCaster, Random.Range(int.MinValue, int.MaxValue));
         }
     }
 }

@@ -61,7 +61,7 @@ public class GameStateController : MonoBehaviour
 
     bool m_isTimeGoing = true;
 
-    int m_lastInt, m_lastHour;
+    int m_lastTickSeconds, m_lastHour;
 
     public GameState State => m_state;
     public int Difficulty => m_difficulty;
@@ -109,7 +109,7 @@ public class GameStateController : MonoBehaviour
         // Game seconds advance by real seconds times the TIME_PER_REAL_TIME scale.
         m_elapsedSeconds += Time.deltaTime * GameValueProvider.GetSingle(GameValue.TIME_PER_REAL_TIME);
         // Broadcasts and runs hour checks at most once per game minute, not every frame.
-        if (m_lastInt + 60 <= m_elapsedSeconds)
+        if (m_lastTickSeconds + 60 <= m_elapsedSeconds)
         {
             if (PlayerController.GetAlivePlayerCount() == 0)
             {
@@ -119,7 +119,7 @@ public class GameStateController : MonoBehaviour
                 return;
             }
 
-            m_lastInt = (int)m_elapsedSeconds;
+            m_lastTickSeconds = (int)m_elapsedSeconds;
             m_view.RPC("RPCSyncTime", RpcTarget.AllViaServer, m_date, m_elapsedSeconds);
 
             GameTimeState state = new GameTimeState(m_date, m_elapsedSeconds);
@@ -429,8 +429,8 @@ public class GameStateController : MonoBehaviour
         if (!m_view.IsMine) { return; }
         // TIME_START is in hours; for example 8 becomes 28,800 seconds.
         m_elapsedSeconds = GameValueProvider.GetSingle(GameValue.TIME_START) * 60 * 60;
-        // Resetting m_lastInt keeps the next minute tick from firing right after the reset.
-        m_lastInt = (int)m_elapsedSeconds;
+        // Resetting m_lastTickSeconds keeps the next minute tick from firing right after the reset.
+        m_lastTickSeconds = (int)m_elapsedSeconds;
         m_view.RPC("RPCSyncTime", RpcTarget.AllViaServer, m_date, m_elapsedSeconds);
     }
 

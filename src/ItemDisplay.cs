@@ -26,11 +26,11 @@ public class ItemDisplay : MonoBehaviour, IItemDisplay
         m_object = pObject;
         m_itemImage.sprite = GameSpriteLoader.LoadItemSprite(m_object.Data.ID);
         m_itemImage.SetNativeSize();
-        var rectTransform = m_itemImage.rectTransform.sizeDelta;
+        var sizeDelta = m_itemImage.rectTransform.sizeDelta;
         // Keeps the sprite's aspect but scales the longer diagonal to 64 units; a zero size stays
         // zero.
-        rectTransform = rectTransform.normalized * 64f;
-        m_itemImage.rectTransform.sizeDelta = rectTransform;
+        sizeDelta = sizeDelta.normalized * 64f;
+        m_itemImage.rectTransform.sizeDelta = sizeDelta;
         // Placed at the world object's position, so this display must share the object's space.
         transform.position = pObject.transform.position;
         m_itemName.text = GameTextLoader.Load(pObject.Data.NameID);

@@ -68,7 +68,7 @@ public class DeathModel : MonoBehaviour, IDeathModel
         PhotonNetwork.Disconnect();
         // Waits for the connection to close before reloading, so the reloaded scene does not start
         // while the old Photon session is still connected.
-        yield return new WaitUntil((() => !PhotonNetwork.IsConnected));
+        yield return new WaitUntil(() => !PhotonNetwork.IsConnected);
         LoadingScene.LoadScene(SceneManager.GetActiveScene().name);
     }
 }

@@ -170,7 +170,7 @@ public class GameHudView : MonoBehaviour, IGameHudView
         }
         // Example: 9 of 50 bullets gives 0.18, which is red; 25 of 50 gives 0.5, yellow.
         // MaxBullets of 0 divides by zero as floats.
-        m_shooterAmmoFillImage.fillAmount = (float)pState.LeftBullet / (float)pState.MaxBullets;
+        m_shooterAmmoFillImage.fillAmount = (float)pState.LeftBullet / pState.MaxBullets;
         // While a reload is needed the colour is left to the reload handler.
         if(!pState.NeedReload)
         {

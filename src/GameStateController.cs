@@ -208,7 +208,7 @@ public class GameStateController : MonoBehaviour
         // exceed the available spawners.
         for (int i = 0; i < spawnerCount; i++)
         {
-            int randomValue = Random.Range(0, monsterSpawners.Count - 0);
+            int randomValue = Random.Range(0, monsterSpawners.Count);
             MonsterSpawner spawner = monsterSpawners[randomValue];
             monsterSpawners.RemoveAt(randomValue);
 
@@ -229,7 +229,7 @@ public class GameStateController : MonoBehaviour
 
         for (int i = 0; i < spawnerCount; i++)
         {
-            int randomValue = Random.Range(0, monsterSpawners.Count - 0);
+            int randomValue = Random.Range(0, monsterSpawners.Count);
             MonsterSpawner spawner = monsterSpawners[randomValue];
             monsterSpawners.RemoveAt(randomValue);
 

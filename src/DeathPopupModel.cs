@@ -11,11 +11,10 @@ public class DeathPopupModel
 
     public static PopupModel Create()
     {
-        var model = new PopupModel(
+        return new PopupModel(
             GameTextLoader.Load(3108),
             ToTitle,
             () => {}
         );
-        return model;
     }
 }

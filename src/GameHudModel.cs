@@ -77,8 +77,7 @@ public class GameHudModel : IGameHudModel, IDisposable
 
     private void OnGameTimeReceive(GameTimeState pState)
     {
-        string timeString = pState.ToString();
-        m_timeEmitter.SetValue(timeString);
+        m_timeEmitter.SetValue(pState.ToString());
     }
 
     private void OnMoneyReceive(int pMoney)

@@ -444,8 +444,7 @@ public class GameStateController : MonoBehaviour
         MissionModel model = ServiceProvider.Global.GetService<IMissionFactory>().LoadMissionModel(pID);
         m_missionModels.Add(model);
         m_missionModelsEmitter.SetValue(m_missionModels);
-        System.IDisposable subscription = model.StateEmitter.Subscribe(m_missionStateReceiver);
-        m_missionSubscriptions[pID] = subscription;
+        m_missionSubscriptions[pID] = model.StateEmitter.Subscribe(m_missionStateReceiver);
         model.Init();
 
         SoundSystem.Mission_Deposit.PlayLocal();

@@ -7,5 +7,5 @@ public interface IMapModel
     MissionData[] GetMissionDatas();
     GameTimeState GetGameTimeState();
     void HideAllLocate();
-    void HighLightLocate(int pMissionID);
+    void HighlightLocate(int pMissionID);
 }

@@ -22,7 +22,7 @@ public class MapModel : IMapModel
         locate.Locate();
     }
 
-    public void HighLightLocate(int pMissionID)
+    public void HighlightLocate(int pMissionID)
     {
         var locate = MissionPoint.GetMissionPoint(pMissionID);
         locate.LocateHighlight();

@@ -56,7 +56,7 @@ public class MapPresenter : MonoBehaviour, IMapPresenter
 
     public void OnShowLocate(int pMissionID)
     {
-        m_mapModel.HighLightLocate(pMissionID);
+        m_mapModel.HighlightLocate(pMissionID);
     }
 
     public void Toggle()

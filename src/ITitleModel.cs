@@ -8,7 +8,7 @@ public interface ITitleModel
     IEmittable<PhotonState> StateEmitter { get; }
 
     void OnStart();
-    bool JoinRoom(string pMessage);
+    bool JoinRoom(string pRoomName);
     void CreateRoom(int pDifficulty);
     void SetCharacter(int pCharacter);
     int GetCharacter();

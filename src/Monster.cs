@@ -20,7 +20,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     private Receiver<float> m_hitReceiver;
     private Receiver<bool> m_showReceiver;
 
-    private IDisposable m_subscribtion;
+    private IDisposable m_deathSubscription;
     private IDisposable m_hitSubscription;
     private IDisposable m_showSubscription;
 
@@ -65,7 +65,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
 
     void Start()
     {
-        m_subscribtion = m_photonEntity.DeathEmitter.Subscribe(m_deathReceiver);
+        m_deathSubscription = m_photonEntity.DeathEmitter.Subscribe(m_deathReceiver);
         m_hitSubscription = m_photonEntity.HitEmitter.Subscribe(m_hitReceiver);
         m_showSubscription = GetComponent<LightVisible>().ShowEmitter.Subscribe(m_showReceiver);
     }
@@ -137,7 +137,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
 
     private void OnDestroy()
     {
-        m_subscribtion.Dispose();
+        m_deathSubscription.Dispose();
         m_hitSubscription.Dispose();
         m_showSubscription.Dispose();
     }

@@ -27,6 +27,7 @@ public class MissionTests
     public void NearAMission_ItsDisplayShows_AndEAcceptsIt_SpawningItsMonsters()
     {
         var mission = DayOneAt(1);
+        Random.InitState(1);
         Assert.Contains("MissionDisplay(Clone)/Name: 광장 정리", GameRun.Run("ui"));
         var output = GameRun.Run("key E", "ui");
         Assert.Contains("[audio] Mission_Deposit", output);

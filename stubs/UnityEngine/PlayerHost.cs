@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: the runner. Its caller registers the scenes; it reads typed
-// commands, one a line, runs frames and prints what happened (see DESIGN 2.1 for the commands).
+// commands, one a line, runs frames and prints what happened (the README lists the commands).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -181,7 +181,7 @@ namespace UnityEngine
         public Material(Material source) { name = source?.name; }
     }
 
-    /// <summary>Reads the plain JSON form of prefabs and assets (see DESIGN 2.1).</summary>
+    /// <summary>Reads the plain JSON form of prefabs and assets.</summary>
     internal static class PrefabReader
     {
         public static GameObject ReadPrefab(string pJson)

@@ -172,8 +172,8 @@ public class DefaultShooterModel : IPlayerShooterModel
             if (fireNum > 0 && angle != 0.0f)
             {
                 // 목표 벡터가 일직선이 되기 위해 해야하는 각도
-                var dirToForwardRadian = startAngle - angle * i;
-                dir = Quaternion.AngleAxis(dirToForwardRadian, new Vector3(0.0f, 0.0f, 1.0f)) * playerToMouse;
+                var dirToForwardAngle = startAngle - angle * i;
+                dir = Quaternion.AngleAxis(dirToForwardAngle, new Vector3(0.0f, 0.0f, 1.0f)) * playerToMouse;
             }
 
             dir.Normalize();

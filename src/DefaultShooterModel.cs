@@ -182,7 +182,7 @@ public class DefaultShooterModel : IPlayerShooterModel
             var bulletID = m_bulletID++;
             // The bullet spawns one unit out along the aim, and its id is what the hit strategy
             // uses to remove it later.
-            var bullet = UnitySingletonHelper<BulletController>.GetOrFind().SpawnBullet(bulletID, pShooter.transform.position + (Vector3)dir, dir * pProvider.GetValue(PlayerStatType.BulletSpeed));
+            var bullet = UnitySingletonHelper<BulletController>.GetOrFind().SpawnBullet(bulletID, pShooter.transform.position + dir, dir * pProvider.GetValue(PlayerStatType.BulletSpeed));
 
             // 데미지 계산
             var finalDamage = pProvider.GetValue(PlayerStatType.Damage);

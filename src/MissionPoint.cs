@@ -10,7 +10,7 @@ public class MissionPoint : MonoBehaviour
     private MissionData m_missionData;
     private GameObject m_wayPoint;
 
-    private Coroutine m_highLightRoutine;
+    private Coroutine m_highlightRoutine;
 
     public int ID => m_id;
 
@@ -51,11 +51,11 @@ public class MissionPoint : MonoBehaviour
     public void LocateHighlight()
     {
         // Restarting the routine resets the 3-second highlight rather than stacking runs.
-        if (m_highLightRoutine != null)
+        if (m_highlightRoutine != null)
         { 
-            StopCoroutine(m_highLightRoutine);
+            StopCoroutine(m_highlightRoutine);
         }
-        m_highLightRoutine = StartCoroutine(HighlightRoutine());
+        m_highlightRoutine = StartCoroutine(HighlightRoutine());
     }
 
     private void LocateAt(Vector3 pPos, Sprite pSprite)

@@ -60,7 +60,7 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
         GetComponent<Entity>().Init(m_monsterStat.HP);
 
         m_questMark = transform.Find("QuestIcon").GetComponent<SpriteRenderer>();
-        m_questMark.transform.localScale = new Vector3(0, 0, 0);
+        m_questMark.transform.localScale = Vector3.zero;
     }
 
     void Start()
@@ -74,11 +74,11 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
     {
         if (pValue)
         {
-            m_questMark.color = new Color(1f, 1f, 1f, 1);
+            m_questMark.color = Color.white;
         }
         else
         {
-            m_questMark.color = new Color(0f, 0f, 0f, 0);
+            m_questMark.color = Color.clear;
         }
     }
     private void OnHitReceived(float pDamage)
@@ -127,11 +127,11 @@ public class Monster : MonoBehaviour, IReceiver<PhotonView>
 
         if (m_spawnedBy == -1)
         {
-            m_questMark.transform.localScale = new Vector3(0, 0, 0);
+            m_questMark.transform.localScale = Vector3.zero;
         }
         else
         {
-            m_questMark.transform.localScale = new Vector3(1, 1, 1);
+            m_questMark.transform.localScale = Vector3.one;
         }
     }
 

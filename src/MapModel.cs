@@ -4,13 +4,13 @@ public class MapModel : IMapModel
 {
     public GameTimeState GetGameTimeState()
     {
-        // The controller is looked up but only the static mission list is returned.
         var stateController = UnitySingletonHelper<GameStateController>.GetOrFind();
         return stateController.TimeEmitter.LastValue;
     }
 
     public MissionData[] GetMissionDatas()
     {
+        // The controller is looked up but only the static mission list is returned.
         var stateController = UnitySingletonHelper<GameStateController>.GetOrFind();
         // Only missions still bound; HideAllLocate uses the list that includes cleared ones.
         return MissionObject.GetBindedMissionDatas();

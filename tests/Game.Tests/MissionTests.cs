@@ -36,8 +36,7 @@ public class MissionTests
         var spawner = MonsterSpawner.FindMonsterSpawner(1).transform.position;
         var monsters = Object.FindObjectsOfType<Monster>().Where(m => m.SpawnedBy == 1).ToArray();
         Assert.Equal(2, monsters.Length);
-        // Spawned within 1.5 of the spawner; overlapping monsters may push each other a little apart.
-        Assert.All(monsters, m => Assert.True(Vector3.Distance(m.transform.position, spawner) <= 2.5f));
+        Assert.All(monsters, m => Assert.True(Vector3.Distance(m.transform.position, spawner) <= 1.5f));
         Assert.DoesNotContain("MissionDisplay(Clone)", GameRun.MoveTo(new Vector3(5.5f, -3.5f, 0)) + GameRun.Run("ui"));
 
         // A mission's spawn point may name another spawner than its spawn data does.
@@ -45,7 +44,7 @@ public class MissionTests
         var third = MonsterSpawner.FindMonsterSpawner(3).transform.position;
         var gathered = Object.FindObjectsOfType<Monster>().Where(m => m.SpawnedBy == 9).ToArray();
         Assert.Equal(2, gathered.Length);
-        Assert.All(gathered, m => Assert.True(Vector3.Distance(m.transform.position, third) <= 2.5f));
+        Assert.All(gathered, m => Assert.True(Vector3.Distance(m.transform.position, third) <= 1.5f));
     }
 
     [Fact]
